@@ -1,0 +1,15 @@
+namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Compatibility.Workflows
+{
+    /// <summary>
+    /// Stages of the compatibility wizard, including a Roger stage and a Failure stage.
+    /// </summary>
+    public enum EngineStage
+    {
+        Roger,
+        Connection,
+        Selection,
+        Programming,
+        Finish,
+        Failure
+    }
+}

@@ -1,0 +1,13 @@
+namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Compatibility.Workflows
+{
+    /// <summary>
+    /// Overall state of a programming run.
+    /// </summary>
+    public enum ProgrammingState
+    {
+        Complete,
+        Waiting,
+        NotConnectedDevice,
+        Running
+    }
+}

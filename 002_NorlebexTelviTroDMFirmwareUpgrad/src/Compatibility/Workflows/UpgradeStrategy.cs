@@ -1,0 +1,12 @@
+namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Compatibility.Workflows
+{
+	/// <summary>
+	/// NoUpdatePossible marks a device for which neither an upgrade nor a downgrade applies.
+	/// </summary>
+	public enum UpgradeStrategy
+	{
+		Upgrade, 
+		Downgrade,
+		NoUpdatePossible
+	}
+}

@@ -1,0 +1,16 @@
+namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.FmSuccessware
+{
+	public enum FmSuccesswareResult
+	{
+		Retry,
+		Cancel
+	}
+
+	/// <summary>
+	/// Asks the user how to proceed when FmSuccessware is running.
+	/// </summary>
+	public interface IFmSuccesswareController
+	{
+		FmSuccesswareResult RequestFmSuccesswareRunning();
+    }
+}

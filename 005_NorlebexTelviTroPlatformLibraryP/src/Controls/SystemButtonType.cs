@@ -1,0 +1,10 @@
+namespace Norlebex.TelviTro.Platform.Library.Presentation.Controls
+{
+	public enum SystemButtonType
+	{
+		Minimize,
+		Maximize,
+		Restore,
+		Close
+	}
+}

@@ -1,0 +1,65 @@
+using System;
+using Norlebex.TelviTro.Platform.Device.Interface.Classes;
+using Norlebex.TelviTro.Platform.Device.Interface.LogService;
+using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID;
+using Norlebex.TelviTro.Platform.Device.Devices.Common;
+using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Vimann;
+
+namespace Norlebex.TelviTro.Platform.Device.Devices.Helios
+{
+    /// <summary>
+    /// Slim charging case that can enter shipping mode but has no synchronisation stop.
+    /// </summary>
+    public class SlimDesignCharger : HeliosDevice, ISetShipModeClass
+    {
+        internal SlimDesignCharger(HidDevice hidDevice)
+           : base(hidDevice)
+        {
+            // Generation 2 platform value read by the base class.
+            platformGen = 2;
+        }
+
+        #region Members
+
+        public override ElrotoDeviceType Type => ElrotoDeviceType.SLIM_DESIGN;
+        /// <summary>
+        /// The description omits the space in "ChargerCase", and ToString uses the same text.
+        /// </summary>
+        public override string TypeDescription => "Elroto Slim ChargerCase";
+
+        public override string ToString()
+        {
+            return "Elroto Slim ChargerCase " + AccessoryInfo.DeviceSerialNumber;
+        }
+
+        public bool Ping()
+        {
+            return Ping(1000, 0x13);
+        }
+
+        public bool Ping(ushort timeout, byte testValue)
+        {
+            return WAPlinkCommandImpl.Ping(this, timeout, testValue);
+        }
+
+        /// <summary>
+        /// Returns only the bool; the status byte and failure reason are dropped here.
+        /// </summary>
+        public bool EnterShipMode()
+        {
+            byte status = 0;
+            // Zero value of the enum is the starting point before the command layer writes the
+            // failure reason.
+            SetShipModedFailure failure = (SetShipModedFailure)0;
+
+            bool result = SetDeviceInShipMode(ref status, ref failure);
+
+            return result;
+        }
+        public bool SetDeviceInShipMode(ref byte status, ref SetShipModedFailure failure)
+        {
+            return WAPlinkCommandImpl.SetDeviceInShipMode(this, ref status, ref failure);
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,68 @@
+using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID;
+using System;
+
+namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Protocol
+{
+    /// <summary>
+    /// Reply to a flash block erase. It has only a command byte and a status byte.
+    /// </summary>
+    public class EraseFlashBlockCfm : Packet
+    {
+        public EraseFlashBlockCfm(byte[] data) : base(data)
+        {
+        }
+
+        private enum FieldOffset : short
+        {
+            Command = 2,
+            Status = 3,
+        };
+
+        private enum FieldSize : short
+        {
+            Command = 1,
+            Status = 1,
+        };
+
+        public DownloadCommand Command
+        {
+            get
+            {
+                return (DownloadCommand)GetInt8U((int)FieldOffset.Command);
+            }
+
+            set
+            {
+                SetInt8U((int)FieldOffset.Command, (byte)value);
+            }
+        }
+
+        public byte Status
+        {
+            get
+            {
+                return GetInt8U((int)FieldOffset.Status);
+            }
+
+            set
+            {
+                SetInt8U((int)FieldOffset.Status, value);
+            }
+        }
+
+        /// <summary>
+        /// The erase counts as done only when the status is zero and the command is
+        /// EraseFlashBlockCfm.
+        /// </summary>
+        public override bool IsValid
+        {
+            get
+            {
+                return base.IsValid &&
+                    Type == ProtocolType.Download &&
+                    Command == DownloadCommand.EraseFlashBlockCfm &&
+                    Status == 0x00;
+            }
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+
+using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Protocol;
+using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Protocol.Download;
+using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID;
+using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID.Exceptions;
+using Norlebex.TelviTro.Platform.Globals.Log;
+
+namespace Norlebex.TelviTro.Platform.Device.Interface.Classes
+{
+    /// <summary>
+    /// Base for devices reached through the bootloader, exposing the three version parts
+    /// separately.
+    /// </summary>
+    public interface IBootloaderBaseClass : IElrotoDevice
+    {
+        uint Version { get; }
+        uint Revision { get; }
+        uint MinorRevision { get; }
+    }
+}

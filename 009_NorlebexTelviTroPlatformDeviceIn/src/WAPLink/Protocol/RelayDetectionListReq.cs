@@ -1,0 +1,34 @@
+namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Protocol
+{
+    using HID;
+
+    public class RelayDetectionListReq : Packet
+    {
+        private enum FieldOffset : short
+        {
+            Command = 16,
+        }
+
+        private enum FieldSize : short
+        {
+            Command = 1,
+        }
+
+        public RelayDetectionListReq( HidDevice dev, uint dest )
+            : base(dev, ProtocolType.Relay, dest)
+        {
+            this.Command = RelayCommand.RelayDetectionListReq;
+
+            this.Header.Length = 1;
+        }
+
+        public RelayCommand Command
+        {
+            get
+            { return (RelayCommand) this.GetInt8U( (int) FieldOffset.Command ); }
+
+            set
+            { this.SetInt8U( (int) FieldOffset.Command, (byte) value ); }
+        }
+    }
+}

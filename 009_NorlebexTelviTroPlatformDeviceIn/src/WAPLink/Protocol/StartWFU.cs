@@ -1,0 +1,96 @@
+using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID;
+
+namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Protocol
+{
+   public class StartWFUReq : Packet
+   {
+      public StartWFUReq( HidDevice dev, uint dest ) : base( dev, ProtocolType.WFURelay, dest )
+      {
+         Command = WfuRelayCommand.StartWfuReq;
+      }
+
+      private enum FieldOffset : short
+      {
+         Command = 16,
+      }
+      private enum FieldSize : short
+      {
+         Command = 1,
+      }
+
+      public WfuRelayCommand Command
+      {
+         get
+         {
+            return ( WfuRelayCommand )GetInt8U( ( byte )FieldOffset.Command );
+         }
+         set
+         {
+            SetInt8U( ( byte )FieldOffset.Command, ( byte )value );
+         }
+      }
+
+      /// <summary>
+      /// IsValid checks the WFU relay type together with the start-request command.
+      /// </summary>
+      public override bool IsValid
+      {
+         get
+         {
+            return base.IsValid && Header.Type == ProtocolType.WFURelay && Command == WfuRelayCommand.StartWfuReq;
+         }
+      }
+   }
+
+   public class StartWFUCfm : Packet
+   {
+      /// <summary>
+      /// Unlike the other confirmations, this constructor leaves the received command byte
+      /// unchanged, so IsValid really checks the device's reply.
+      /// </summary>
+      public StartWFUCfm( byte[] data, bool crcCheck ) : base( data, crcCheck ) { }
+
+      private enum FieldOffset : short
+      {
+         Command = 16,
+         Status  = 17,
+      }
+      private enum FieldSize : short
+      {
+         Command = 1,
+         Status  = 1,
+      }
+
+      public WfuRelayCommand Command
+      {
+         get
+         {
+            return ( WfuRelayCommand )GetInt8U( ( byte )FieldOffset.Command );
+         }
+         set
+         {
+            SetInt8U( ( byte )FieldOffset.Command, ( byte )value );
+         }
+      }
+
+      public byte Status
+      {
+         get
+         {
+            return GetInt8U( ( byte )FieldOffset.Status );
+         }
+         set
+         {
+            SetInt8U( ( byte )FieldOffset.Status, value );
+         }
+      }
+
+      public override bool IsValid
+      {
+         get
+         {
+            return base.IsValid && Header.Type == ProtocolType.WFURelay && Command == WfuRelayCommand.StartWfuCfm;
+         }
+      }
+   }
+}

@@ -1,0 +1,39 @@
+using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID;
+
+namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Protocol
+{
+   /// <summary>
+   /// Licence-transfer poll request with a single command byte at offset 16, so the header length
+   /// is 1.
+   /// </summary>
+   public class TransferLicensePollingReq : Packet
+   {
+      public TransferLicensePollingReq( HidDevice dev, uint dest ) : base( dev, ProtocolType.RogerLicenseTransfer, dest )
+      {
+         Command = RogerLicenseTransferControlCommand.TransferLicensePollingReq;
+         // Length 1 counts only the command byte; adding a field here means raising this.
+         Header.Length = 1;
+      }
+
+      private enum FieldOffset : short
+      {
+         Command = 16,
+      }
+      private enum FieldSize : short
+      {
+         Command = 1,
+      }
+
+      public RogerLicenseTransferControlCommand Command
+      {
+         get
+         {
+            return ( RogerLicenseTransferControlCommand )GetInt8U( ( byte )FieldOffset.Command );
+         }
+         set
+         {
+            SetInt8U( ( byte )FieldOffset.Command, ( byte )value );
+         }
+      }
+   }
+}

@@ -1,0 +1,24 @@
+namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types.Configuration
+{
+	public enum ConfigItemType : byte
+	{
+		/// <summary>
+		/// Implicit values from BOOL = 0 in declaration order; the byte identifies the item's
+		/// storage type.
+		/// </summary>
+		BOOL,
+		INT8U,
+		INT16U,
+		INT32U,
+		INT8S,
+		INT16S,
+		INT32S,
+		CHL,
+		PEGCHAR,
+		CHAR,
+		DSPCONFIG,
+		MACADDRESS,
+		MACADDRESSV2,
+		RXLOAD
+	}
+}

@@ -1,0 +1,11 @@
+namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types.Configuration
+{
+	public enum FlashPartitionType : byte
+	{
+		/// <summary>
+		/// Partitions start at 1; zero is not a valid partition.
+		/// </summary>
+		MANUFACTURING_PARTITION = 0x01,
+		LOG_CONFIG_PARTITION = 0x02
+	}
+}

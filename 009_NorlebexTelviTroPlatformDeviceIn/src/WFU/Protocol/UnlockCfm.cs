@@ -1,0 +1,46 @@
+namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WFU.Protocol
+{
+  /// <summary>
+  /// The Unlock Confrimation is sent in response to receiving an Unlock Request.
+  /// </summary>
+  public class UnlockCfm : GenericCommandCfm
+  {
+    private enum FieldOffset :short
+    {
+      Status = 3,
+      Result = 4,
+    }
+
+    private enum FieldSize : short
+    {
+      Status = 1,
+      Result = 1,
+    }
+
+    /// <summary>Initializes a new instance of the <see cref="UnlockCfm"/> class.</summary>
+    public UnlockCfm(byte[] data) : base(data)
+    {
+    }
+
+    /// <summary>
+    /// Indicates the result of the last request
+    /// </summary>
+    public byte ResultOfLastUnlockRequest
+    {
+      get { return GetInt8U((int)FieldOffset.Result); }
+      set { SetInt8U((int)FieldOffset.Result, value); }
+    }
+
+    /// <summary>
+    /// Indicates if this confirmation is valid, or garbage. Check this before using the other properties!
+    /// </summary>
+    public override bool IsValid
+    {
+      get
+      {
+        // Only the command byte is checked against UnlockCfm.
+        return base.IsValid && (Command == ControlCommand.UnlockCfm);
+      }
+    }
+  }
+}
