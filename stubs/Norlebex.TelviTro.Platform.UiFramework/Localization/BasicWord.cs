@@ -1,0 +1,15 @@
+// Stand-in for the maker's shared Norlebex.TelviTro.Platform.UiFramework library: the captions wizard buttons can carry.
+namespace Norlebex.TelviTro.Platform.UiFramework.Localization
+{
+    public enum BasicWord
+    {
+        Back,
+        Next,
+        Continue,
+        Finish,
+        Cancel,
+        Close,
+        Ok,
+        Retry
+    }
+}
