@@ -5,6 +5,7 @@ using Norlebex.TelviTro.Platform.Library.Presentation.Helper;
 using Norlebex.General.Presentation.Win32;
 using Norlebex.General.Presentation.Windows;
 using Norlebex.General.Presentation.Windows.DpiScaling;
+using DpiChangedEventArgs = Norlebex.General.Presentation.Windows.DpiScaling.DpiChangedEventArgs;
 
 namespace Norlebex.TelviTro.Platform.Library.Presentation.DpiScaling
 {

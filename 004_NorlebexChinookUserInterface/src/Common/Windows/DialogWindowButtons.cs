@@ -58,6 +58,17 @@ namespace Norlebex.Chinook.UserInterface.Common.Windows
         /// <summary>
         /// Custom buttons - override the <see cref="IDialogWindowBase.Button1Content"/>, <see cref="IDialogWindowBase.Button2Content"/> and <see cref="IDialogWindowBase.Button3Content"/> to specify the desired buttons
         /// </summary>
-        Custom
+        Custom,
+
+        /// <summary>
+        /// Other spellings of Ok and OkCancel
+        /// </summary>
+        OK = Ok,
+        OKCancel = OkCancel,
+
+        /// <summary>
+        /// A single button that dismisses the window (the Cancel layout)
+        /// </summary>
+        Close = Cancel
     }
 }

@@ -30,6 +30,11 @@ namespace Norlebex.Chinook.UserInterface.Common.Windows
         /// <summary>
         /// Internal Usage only.
         /// </summary>
-        NonModal
+        NonModal,
+
+        /// <summary>
+        /// Another name of the Default layout.
+        /// </summary>
+        Dialog = Default
     }
 }

@@ -103,7 +103,10 @@ namespace Norlebex.TelviTro.Platform.Library.Presentation.Controls
 		ProgressRunningDown,
 		ProgressFinished
 	}
+}
 
+namespace Norlebex.TelviTro.Platform.Library.Presentation.Controls
+{
 	public enum MessageBoxStyle
 	{
 		Default,

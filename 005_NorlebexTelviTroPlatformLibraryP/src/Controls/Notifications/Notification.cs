@@ -6,7 +6,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Norlebex.TelviTro.Platform.Library.Presentation.Utility;
 using Norlebex.General.Core;
 
 namespace Norlebex.TelviTro.Platform.Library.Presentation.Controls.Notifications
