@@ -8,7 +8,10 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
         public enum Failure
         {
             DmRelayNotDetected,
-            DmWacpError
+            DmWacpError,
+
+            DeviceNotDetected,
+            SwitchToWfuError,
         }
 
         private readonly Failure _reason;

@@ -18,7 +18,17 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
             RogerSyncFailed_USB_ResultNeedsMorePolling,
             RogerSyncFailed_USB_DeviceHasNotIsWirelessModeStarted,
             RogerSyncFailed_USB_NewNetworkIDWritingFailed,
-            RogerSyncFailed_USB_RebootFailedAfterSuccessfulNetworkIDWriting
+            RogerSyncFailed_USB_RebootFailedAfterSuccessfulNetworkIDWriting,
+
+            CommandExcecutionFailed,
+            NewNetworkIdIgnored,
+            NewNetworkIdRefused,
+            OperationFailed,
+            SyncTimeoutExpired,
+            TooManyDevices,
+            NoResponse = RogerSyncFailed_USB_NoTXAnswer,
+            DeviceIncompatible = RogerSyncFailed_USB_IncompatibleDevice,
+            NoDeviceFound = RogerSyncFailed_USB_NoDeviceFound,
         }
 
         private readonly Failure _reason;

@@ -7,7 +7,9 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
     {
         public enum Failure
         {
-            DeviceCanBeReadButNotUpdated
+            DeviceCanBeReadButNotUpdated,
+
+            DeviceProtocolNotFound,
         }
 
         private readonly Failure _reason;

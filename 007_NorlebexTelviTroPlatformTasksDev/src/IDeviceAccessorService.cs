@@ -5,7 +5,7 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
 {
     public interface IDeviceAccessorService
     {
-        IList<IDevice> DetectUsbDevice(bool blnAll);
+        IList<IDevice> DetectUsbDevice(bool updateFirmware);
 
         DeviceData ReadDataFromUsbDevice(IDevice device);
 

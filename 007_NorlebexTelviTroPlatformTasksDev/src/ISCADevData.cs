@@ -76,7 +76,23 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
         uint_list_type,
         ushort_list_type,
         int_list_type,
-        short_list_type
+        short_list_type,
+
+        TypeString = string_unique_type,
+        TypeBool = bool_unique_type,
+        TypeUInt32 = uint_unique_type,
+        TypeUInt16 = ushort_unique_type,
+        TypeInt32 = int_unique_type,
+        TypeInt16 = short_unique_type,
+        TypeListString = string_list_type,
+        TypeListStringHexaWords = string_list_hexa_words_type,
+        TypeListBool = bool_list_type,
+        TypeListUInt32 = uint_list_type,
+        TypeListUInt16 = ushort_list_type,
+        TypeListInt32 = int_list_type,
+        TypeListInt16 = short_list_type,
+        // Not a type: the code was not recognised
+        TypeEnd = short_list_type + 1
     };
 
     public enum SCADevDataPresentationEnum
@@ -87,7 +103,16 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
         single_check_box,
         menu_triggered,
         combo_box,
-        not_displayed
+        not_displayed,
+
+        SingleField = single_data_field,
+        MultipleRadioButtons = multiple_radio_box,
+        SingleCheckBox = single_check_box,
+        MenuTriggered = menu_triggered,
+        ComboBox = combo_box,
+        NotDisplayed = not_displayed,
+        // Not a presentation: the code was not recognised
+        PresentationEnd = not_displayed + 1
     };
 
     public enum SCAModelTypeEnum
@@ -96,13 +121,26 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
         common,
         single,
         dual,
-        na
+        na,
+
+        Common = common,
+        Single = single,
+        Dual = dual,
+        N_A = na,
+        // Not a model: the code was not recognised
+        ModelTypeEnd = na + 1
     };
 
     public enum SCADevDataAccessEnum
     {
         unknown_data_access,
         read_only,
-        read_write
+        read_write,
+
+        ReadOnly = read_only,
+        READONLY = read_only,
+        ReadWrite = read_write,
+        // Not an access: the code was not recognised
+        AccessEnd = read_write + 1
     };
 }

@@ -41,7 +41,24 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
             FirmwareRestoreError_USB_CouldntRestoreDisplayedSerialNumberAfterFirmwareFlash,
             AuxiliaryFirmwareError,
             BatteryTooLow,
-            DmRelayNotDetected
+            DmRelayNotDetected,
+
+            DeviceDisconnected,
+            DeviceHasNotSupportedControlMedia,
+            DeviceIsNotUpdatable,
+            MissingData,
+            NotInitialized,
+            ParameterError,
+            RebootNotFinished,
+            RelayWFUNotInitialized,
+            StartInfo,
+            TaskCancelled,
+            UpgradeFirmwareFailed,
+            BatteryLevel = BatteryTooLow,
+            FixPMLClockFailed = FirmwareProgrammingError_DM_CantFixPMLClockOnReceiver,
+            RelayWFUFailedToStop = FirmwareProgrammingError_DM_CantStopWFURelay,
+            RelayWACPFailedToStart = FirmwarePreparationError_DM_CouldntStartAWACPRelayLinkWithServiceInspiro,
+            RelayWFUFailedToStart = FirmwarePreparationError_DM_CouldntStartAWFURelayLinkWithServiceInspiro,
         }
 
         private readonly Failure _reason;

@@ -14,7 +14,13 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
             RogerLicenseNbCouldntBeRead_USB_NoTXAnswer,
             RogerLicenseNbCouldntBeRead_DM_NoAnswerFromReceiver,
             RogerLicenseNbCouldntBeRead_DM_NoAnswerFromRelayDevice,
-            RogerLicenseNbCouldntBeRead_DM_InternalError
+            RogerLicenseNbCouldntBeRead_DM_InternalError,
+
+            DmCommFailed,
+            LicenseNotReadable,
+            RelayCommunicationFailed,
+            NoResponse = RogerLicenseNbCouldntBeRead_USB_NoTXAnswer,
+            DeviceIncompatible = RogerLicenseNbCouldntBeRead_USB_NoCorrectTxDevice,
         }
 
         private readonly Failure _reason;

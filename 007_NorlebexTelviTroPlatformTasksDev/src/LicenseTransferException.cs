@@ -16,7 +16,15 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
             RogerLicenseCouldntBeTransferred_USB_NoLicense,
             RogerLicenseCouldntBeTransferred_USB_BadStatus,
             RogerLicenseCouldntBeTransferred_USB_NotPossibleNow,
-            RogerLicenseCouldntBeTransferred_USB_InternalTimeOut
+            RogerLicenseCouldntBeTransferred_USB_InternalTimeOut,
+
+            LicenseTransferOperationFailed,
+            NoReceiverDeviceFound,
+            NotEnoughRogerBandwidth,
+            PressButtonNotCompleted,
+            TooManyDevicesFound,
+            TooManyRogerBandwidth,
+            DeviceIncompatible = RogerLicenseCouldntBeTransferred_USB_NoCorrectTxDevice,
         }
 
         private readonly Failure _reason;

@@ -27,7 +27,16 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
             DeviceCanNotBeRead_link_with_relay_failed,
             DmRelayNotDetected,
             WriteUserNameNotPossible,
-            ReadUserNameNotPossible
+            ReadUserNameNotPossible,
+
+            DEVICEISSUE,
+            RELAYISSUE,
+            DownloadModeError,
+            NotSupported,
+            ReadDMDataProcessError,
+            ReadDMReceiverData,
+            ReadDMReceiverExInfoData,
+            RELAYMISSING = DmRelayNotDetected,
         }
 
         private readonly Failure _reason;

@@ -11,7 +11,12 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
             DeviceDataCannotBeRebooted_USB_MonitoringThreadIsNotExistingAnymore,
             DeviceDataCannotBeRebooted_USB_DeviceInstanceNotExistingAnymore,
             DeviceDataCannotBeRebooted_USB_DeviceDBCommitFailed,
-            DeviceDataCannotBeRebooted_USB_MaximumNbOfAttemptsReached
+            DeviceDataCannotBeRebooted_USB_MaximumNbOfAttemptsReached,
+
+            ConnectFailedInSelectedMode,
+            ReDetectionFailed,
+            CommitActionFailed = DeviceDataCannotBeRebooted_USB_DeviceDBCommitFailed,
+            MonitoringUnavailable = DeviceDataCannotBeRebooted_USB_MonitoringThreadIsNotExistingAnymore,
         }
 
         private readonly Failure _reason;

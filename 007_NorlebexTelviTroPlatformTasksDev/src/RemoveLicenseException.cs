@@ -14,7 +14,14 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
             RogerLicenseCouldntBeRemoved_USB_NoTXAnswer,
             RogerLicenseCouldntBeRemoved_USB_RemovalFailedMismatch,
             RogerLicenseCouldntBeRemoved_USB_RemovalNotPossibleAtThatMoment,
-            RogerLicenseCouldntBeRemoved_USB_DeviceRebootFailedAtTheEnd
+            RogerLicenseCouldntBeRemoved_USB_DeviceRebootFailedAtTheEnd,
+
+            OperationFailed,
+            NoResponse = RogerLicenseCouldntBeRemoved_USB_NoTXAnswer,
+            DeviceIncompatible = RogerLicenseCouldntBeRemoved_USB_NoCorrectTxDevice,
+            DeviceLicensesInconsistency = RogerLicenseCouldntBeRemoved_USB_RemovalFailedMismatch,
+            CommandNotAllowed = RogerLicenseCouldntBeRemoved_USB_RemovalNotPossibleAtThatMoment,
+            RebootFailed = RogerLicenseCouldntBeRemoved_USB_DeviceRebootFailedAtTheEnd,
         }
 
         private readonly Failure _reason;

@@ -16,7 +16,15 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
             DeviceDataCannotBeRestored_USB_NoMatchingDatabaseConfigurationCouldBeFoundForThisDevice,
             DeviceDataCannotBeRestored_USB_InvalidDeviceGivenForConfigurationRetrieval,
             DeviceDataCannotBeRestored_USB_ErrorWhileCreatingMemoryStreamForADatabaseConfiguration,
-            DeviceDataCannotBeRestored_USB_AtLeastOneParameterWasNotWrittenSuccessfully
+            DeviceDataCannotBeRestored_USB_AtLeastOneParameterWasNotWrittenSuccessfully,
+
+            DataInvalid,
+            DataTypeMismatch,
+            IntegrityError,
+            RebootFailed = DeviceDataCannotBeRestored_USB_DeviceRebootFailedAtTheEnd,
+            BinaryDataMissing = DeviceDataCannotBeRestored_USB_NoCaptureDataGiven,
+            DeviceMissing = DeviceDataCannotBeRestored_USB_NoMatchingDeviceIDCanBeFound,
+            WriteFailed = DeviceDataCannotBeRestored_USB_AtLeastOneParameterWasNotWrittenSuccessfully,
         }
 
         private readonly Failure _reason;

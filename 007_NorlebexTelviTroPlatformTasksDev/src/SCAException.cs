@@ -18,7 +18,15 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
             InternalParameterError,
             WriteError,
             ParamVersionError,
-            DeviceNotSupported
+            DeviceNotSupported,
+
+            OK,
+            GENERAL,
+            CANNOTVALIDATECONSISTENCY,
+            PARAMETERSINITFAILED,
+            PARAMETERSWRITIINGFAILED = WriteError,
+            PARAMETERVERSIONDIFFER = ParamVersionError,
+            WRONGDEVICETYPE = DeviceNotSupported,
         }
         private readonly Failure _reason;
         private readonly string _details;

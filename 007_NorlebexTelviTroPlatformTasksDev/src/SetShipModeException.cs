@@ -11,7 +11,12 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
             SetDeviceInShipMode_USB_Generic,
             SetDeviceInShipMode_USB_NoAnswer,
             SetDeviceInShipMode_No_Ship_Mode,
-            SetDeviceInShipMode_DM_InternalError
+            SetDeviceInShipMode_DM_InternalError,
+
+            CommandExcecutionFailed,
+            DeviceIncompatible,
+            ShipModeFailed,
+            ShipModeNotAllowed = SetDeviceInShipMode_No_Ship_Mode,
         }
 
         private readonly Failure _reason;

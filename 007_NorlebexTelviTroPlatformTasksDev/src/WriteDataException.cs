@@ -9,7 +9,10 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
         {
             DeviceCanNotBeWritten,
             DmRelayNotDetected,
-            WriteUserNameNotPossible
+            WriteUserNameNotPossible,
+
+            WriteDMDataProcessError,
+            WriteDMReceiverError,
         }
 
         private readonly Failure _reason;

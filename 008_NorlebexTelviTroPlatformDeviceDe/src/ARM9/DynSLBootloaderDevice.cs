@@ -4,7 +4,6 @@ using System.Globalization;
 using System.IO;
 using Norlebex.TelviTro.Platform.Device.Interface.Classes;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Types;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Utilities;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Types.Bluetooth;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Protocol;

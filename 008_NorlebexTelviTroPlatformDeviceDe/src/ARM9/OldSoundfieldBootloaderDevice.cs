@@ -1,4 +1,3 @@
-using Norlebex.TelviTro.Platform.Device.Common;
 using Norlebex.TelviTro.Platform.Device.Devices.Common;
 using Norlebex.TelviTro.Platform.Device.Interface.Classes;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Types;
@@ -41,7 +40,7 @@ namespace Norlebex.TelviTro.Platform.Device.Devices.ARM9
 
         private static MemoryArea[] areas = new MemoryArea[]
 		{
-			new MemoryArea("Bootloader", BootloaderStart, BootloaderEnd, isReadOnly : true),
+			new MemoryArea("Bootloader", BootloaderStart, BootloaderEnd, secure : true),
 			new MemoryArea("Firmware", ProgramStart, ProgramEnd),
 			new MemoryArea("Error Logs", ErrorLogStart, ErrorLogEnd),
 			new MemoryArea("Debug Data", DebugDataStart, DebugDataEnd),

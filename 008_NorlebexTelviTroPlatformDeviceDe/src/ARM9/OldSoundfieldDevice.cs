@@ -1,4 +1,3 @@
-using Norlebex.TelviTro.Platform.Device.Common;
 using Norlebex.TelviTro.Platform.Device.Devices.Common;
 using Norlebex.TelviTro.Platform.Device.Interface.Classes;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID;

@@ -12,6 +12,7 @@ using JetBrains.Annotations;
 using Norlebex.TelviTro.Platform.Device.Devices.Common;
 using Norlebex.TelviTro.Platform.Device.Interface.Classes;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Types;
+using DebugData = Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Types.DebugData;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID;
 
 #endregion

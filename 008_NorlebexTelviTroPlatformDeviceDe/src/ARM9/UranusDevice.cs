@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Norlebex.TelviTro.Platform.Device.Interface.Classes;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types.Configuration;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types.Firmware;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types.Log;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Overlay.Types;
 using Norlebex.TelviTro.Platform.Device.Devices.Common;

@@ -3,6 +3,7 @@ using Norlebex.TelviTro.Platform.Device.Interface.Classes;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Protocol;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Types;
+using DebugData = Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Types.DebugData;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,6 +18,15 @@ namespace Norlebex.TelviTro.Platform.Device.Devices.Common
     /// </summary>
     internal static class BootloaderCommandsImpl
     {
+        /// <summary>
+        /// Modes for RebootInMode: 1 starts the application, 2 stays in the bootloader.
+        /// </summary>
+        internal static class RebootMode
+        {
+            internal const uint Software = 1;
+            internal const uint Bootloader = 2;
+        }
+
         /// <summary>
         /// Reads the version of the Bootloader
         /// </summary>
@@ -227,7 +237,7 @@ namespace Norlebex.TelviTro.Platform.Device.Devices.Common
         /// downloads a file to uC's flash. It does not erase, the client has to take care that the area is erased before using EraseFlashBlock()
         /// </summary>
         /// <param name="dev">the object</param>
-        public static bool DownloadFirmware(BootloaderBaseDevice dev, uint startAddress, FileInfo file, DownloadProgress cb)
+        public static bool DownloadFirmware(BootloaderBaseDevice dev, uint startAddress, FileInfo file, DownloadProgress cb = null)
         {
             if (cb != null)
             {
@@ -691,7 +701,7 @@ namespace Norlebex.TelviTro.Platform.Device.Devices.Common
 
             // Each request asks for at most one input report of data, less two bytes. For example,
             // a 64-byte input report allows 62 bytes per round trip.
-            uint payloadSize = dev.HidDevice.Capabilities.InputReportByteLength - 2;
+            uint payloadSize = (uint)dev.HidDevice.Capabilities.InputReportByteLength - 2;
 
             while (count > 0)
             {
@@ -733,7 +743,7 @@ namespace Norlebex.TelviTro.Platform.Device.Devices.Common
 
             ReadMemoryExtReq packet = new ReadMemoryExtReq(dev.HidDevice, 0, 0);
 
-            uint payloadSize = dev.HidDevice.Capabilities.InputReportByteLength - 2;
+            uint payloadSize = (uint)dev.HidDevice.Capabilities.InputReportByteLength - 2;
 
             while (count > 0)
             {
@@ -971,7 +981,7 @@ namespace Norlebex.TelviTro.Platform.Device.Devices.Common
         }
         #endregion
 
-        public static IList<ErrorLog> ReadErrorLog(BootloaderBaseDevice dev, uint startAddress, uint endAddress, bool readWorkaround)
+        public static IList<ErrorLog> ReadErrorLog(BootloaderBaseDevice dev, uint startAddress, uint endAddress, bool readWorkaround = false)
         {
             uint readOffset = 0;
             List<ErrorLog> Result = new List<ErrorLog>();

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Norlebex.TelviTro.Platform.Device.Interface.Classes;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Common.Binary;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Generic;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Protocol;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types;

@@ -3,7 +3,6 @@ using Norlebex.TelviTro.Platform.Device.Interface.Classes;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols;
 using System;
 
-using Norlebex.TelviTro.Platform.Device.Devices.HELIOS;
 using Norlebex.TelviTro.Platform.Device.Devices.Common;
 
 namespace Norlebex.TelviTro.Platform.Device.Devices.Helios

@@ -56,13 +56,13 @@ namespace Norlebex.TelviTro.Platform.Device.Devices.Helios
         {
             IHeliosEngine engine = new HeliosEngine((int)targetedDllGeneration);
             String versionString = "";
-            if (engine.getHeliosImageInfos(file.FullName, out versionString) == HeliosEngineReturnCode.ENGINE_SUCCESS)
+            if (engine.getHeliosImageInfos(file.FullName, ref versionString) == HeliosEngineReturnCode.ENGINE_SUCCESS)
             {
                 FWVersion = versionString;
                 // This array is replaced by the out argument; the step count is the number of
                 // entries before the first zero.
                 uint[] progressCollection = new uint[20];
-                if (engine.getAllProgressStates(file.FullName, out progressCollection) == HeliosEngineReturnCode.ENGINE_SUCCESS)
+                if (engine.getAllProgressStates(file.FullName, ref progressCollection) == HeliosEngineReturnCode.ENGINE_SUCCESS)
                 {
                     bool isEndOfCounter = false;
                     int i = 0;
@@ -97,7 +97,7 @@ namespace Norlebex.TelviTro.Platform.Device.Devices.Helios
         public static bool GetDetailsAboutCurrentStep(FileInfo file, int targetedDllGeneration, uint actualStep, ref String detailsOfStep)
         {
             IHeliosEngine engine = new HeliosEngine(targetedDllGeneration);
-            if (engine.getActualStateDetails(file.FullName, out detailsOfStep, actualStep) == HeliosEngineReturnCode.ENGINE_SUCCESS)
+            if (engine.getActualStateDetails(file.FullName, ref detailsOfStep, actualStep) == HeliosEngineReturnCode.ENGINE_SUCCESS)
             {
                 return true;
             }
@@ -153,10 +153,10 @@ namespace Norlebex.TelviTro.Platform.Device.Devices.Helios
         private static void ProgressCallback(UInt32 progressState, UInt32 actualStepInOperation, UInt32 numOfStepsInOperation, IntPtr obj, IntPtr pInfo, uint infoSize)
         {
             UInt32 d;
-            String s;
+            String s = null;
             if (lastHeliosEngineInstance != null)
             {
-                if (lastHeliosEngineInstance.getActualStateDetails(lastUsedHeliosFileInfo.FullName, out s, progressState) == HeliosEngineReturnCode.ENGINE_SUCCESS)
+                if (lastHeliosEngineInstance.getActualStateDetails(lastUsedHeliosFileInfo.FullName, ref s, progressState) == HeliosEngineReturnCode.ENGINE_SUCCESS)
                 {
                     if (numOfStepsInOperation > 0)
                     {

@@ -5,13 +5,12 @@ using System.Linq;
 using System.Xml.Linq;
 
 using Norlebex.TelviTro.Platform.Device.Devices.Common;
-using Norlebex.TelviTro.Platform.Device.Devices.HELIOS;
 using Norlebex.TelviTro.Platform.Device.Interface;
 using Norlebex.TelviTro.Platform.Device.Interface.Classes;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Protocol.Helios;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID;
 
-namespace Norlebex.TelviTro.Platform.Device.Devices.HELIOS
+namespace Norlebex.TelviTro.Platform.Device.Devices.Helios
 {
     /// <summary>
     /// Specialization of Helios device in bootloaderMode.

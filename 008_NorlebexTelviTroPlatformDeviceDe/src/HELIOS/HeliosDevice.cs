@@ -4,14 +4,11 @@ using System.Globalization;
 using System.IO;
 using Norlebex.TelviTro.Platform.Device.Devices.Common;
 using Norlebex.TelviTro.Platform.Device.Interface.Classes;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.BAPLink;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Overlay.Types;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types.Configuration;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types.Log;
-using Norlebex.TelviTro.Platform.Device.Interface.Types;
-using Norlebex.TelviTro.Platform.Device.Types;
 using Norlebex.TelviTro.Platform.Globals;
 
 

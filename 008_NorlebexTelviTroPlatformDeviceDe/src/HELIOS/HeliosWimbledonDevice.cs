@@ -4,7 +4,7 @@ using Norlebex.TelviTro.Platform.Device.Interface.Classes;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP;
 
-namespace Norlebex.TelviTro.Platform.Device.Devices.HELIOS
+namespace Norlebex.TelviTro.Platform.Device.Devices.Helios
 {
     /// <summary>
     /// Roger Pen device.

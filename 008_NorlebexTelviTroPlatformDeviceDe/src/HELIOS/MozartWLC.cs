@@ -1,9 +1,7 @@
 using System;
 using Norlebex.TelviTro.Platform.Device.Interface.Classes;
-using Norlebex.TelviTro.Platform.Device.Interface.LogService;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID;
 using Norlebex.TelviTro.Platform.Device.Devices.Common;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Vimann;
 
 namespace Norlebex.TelviTro.Platform.Device.Devices.Helios
 {

@@ -1,6 +1,5 @@
 using System;
 using Norlebex.TelviTro.Platform.Device.Interface.Classes;
-using Norlebex.TelviTro.Platform.Device.Interface.LogService;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID;
 using Norlebex.TelviTro.Platform.Device.Devices.Common;
 

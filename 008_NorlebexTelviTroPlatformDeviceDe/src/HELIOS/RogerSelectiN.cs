@@ -2,7 +2,6 @@ using System;
 using Norlebex.TelviTro.Platform.Device.Interface.Classes;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID;
 using Norlebex.TelviTro.Platform.Device.Devices.Common;
-using Norlebex.TelviTro.Platform.Device.Devices.HELIOS;
 
 namespace Norlebex.TelviTro.Platform.Device.Devices.Helios
 {

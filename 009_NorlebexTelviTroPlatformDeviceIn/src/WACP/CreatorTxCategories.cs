@@ -65,6 +65,23 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP {
     /// Basic Mics
     /// </summary>
     BasicMics = 0x0C,
+
+    /// <summary>
+    /// Calling applications (creators) whose allowed categories WACPRelay looks up.
+    /// </summary>
+    Unknown = 0x00,
+    CreatorSoundTechEVO = 0x0D,
+    CreatorSoundTechFlexBR = 0x0E,
+    DFU = 0x0F,
+    Binaural = 0x10,
+    CreatorSoundTechIX_1R = 0x11,
+    Ida = 0x12,
+    CreatorSoundTechUnderwater = 0x13,
+    CreatorSoundTechPED = 0x14,
+    BinauralTestbox = 0x15,
+    RcFw = 0x16,
+    DmTools = 0x17,
+    TellUser = 0x18,
   }
 
 }

@@ -17,6 +17,19 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP
          WACPMsgException_ErrorAtReboot_BadStatusRecv,
          WACPMsgException_DeliveryIssueInStack,
          WACPMsgException_ReceiverRepliedWithErrorCfm,
+
+         Failure,
+         NoDevice,
+         NoReply,
+         WrongReply,
+         WrongCRC,
+         DeviceIsBusy,
+         HardwareError,
+         InvalidInput,
+         MessageInvalidPayload,
+         MessageProcessingError,
+         MessageUnknown,
+         MessageUnsupported,
       }
 
       public WACPMessageExceptions( Failure reason )
@@ -67,6 +80,16 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP
          WACPOperationException_ReceiverRebootFailed,
          WACPOperationException_ReceiverDidntAnswer,
          WACPOperationException_ReceiverAnsweredWithAnErrorStatus,
+
+         Failure,
+         NoDevice,
+         WrongReply,
+         BAD_PARAMETER,
+         OPERATION_FAILED,
+         RELAY_ERROR,
+         INTERNAL_ERROR = WACPOperationException_InternalError,
+         SERVICE_MODE_DISABLE_ERROR = WACPOperationException_ServiceModeDisablingFailed,
+         NoReply = WACPOperationException_ReceiverDidntAnswer,
       }
 
       public WACPOperationExceptions( Failure reason )
@@ -74,69 +97,6 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP
          _reason = reason;
       }
       public WACPOperationExceptions( Failure reason, string msg )
-      {
-         _reason = reason;
-         _details = msg;
-      }
-
-      public Failure Reason
-      {
-         get
-         {
-            return _reason;
-         }
-      }
-      public string Details
-      {
-         get
-         {
-            return _details;
-         }
-      }
-
-      private readonly Failure _reason;
-      private string _details;
-   }
-
-   /// <summary>
-   /// Relay-level failure. The INT, SEND and RECV parts of the names group relay setup, sending and
-   /// receiving failures.
-   /// </summary>
-   public class WACPRelayExceptions : Exception
-   {
-      public enum Failure
-      {
-         WACPRelayException_INT_InvalidParameters,
-         WACPRelayException_INT_RelayCouldNotBeStarted,
-         WACPRelayException_INT_RelayStartRequestCouldntBeSent,
-         WACPRelayException_INT_RelayStartRequestCouldntBeSentDuringExtendedPhase,
-         WACPRelayException_INT_RelayStartConfirmationWasntReceived,
-         WACPRelayException_INT_RelayStartConfirmationWasntReceivedDuringExtendedPhase,
-         WACPRelayException_INT_RelayCouldNotBeStoppedRequestCantBeWritten,
-         WACPRelayException_INT_RelayCouldNotBeStoppedConfirmationNotReceived,
-         WACPRelayException_INT_RelayCouldNotBeRebootedRequestCantBeWritten,
-         WACPRelayException_INT_RelayCouldNotBeRebootedConfirmationNotReceived,
-         WACPRelayException_INT_RelayCouldNotBeRebootedConfirmationContainsIssues,
-         WACPRelayException_SEND_RequestCouldNotBeSent,
-         WACPRelayException_RECV_ConfirmationDataWasntReceived,
-         WACPRelayException_RECV_ConfirmationDataIsEmpty,
-         WACPRelayException_RECV_ConfirmationDataFormatIsInvalid,
-         WACPRelayException_RECV_PWPStackIndicatedADeliveryFailure,
-         WACPRelayException_RECV_PWPStackIndicatedATimeOutWhileWaitingAConfirmation,
-         WACPRelayException_RECV_TimeoutAtRelayLevel,
-         WACPRelayException_RECV_UnexpectedAnswerReceived,
-         WACPRelayException_RECV_UnexpectedTimeOutReceived,
-         WACPRelayException_RECV_UnexpectedError,
-      }
-
-      public WACPRelayExceptions( Failure reason )
-      {
-         _reason = reason;
-      }
-      /// <summary>
-      /// Details holds free text; the base Message stays the default.
-      /// </summary>
-      public WACPRelayExceptions( Failure reason, string msg )
       {
          _reason = reason;
          _details = msg;

@@ -2,6 +2,7 @@ using Norlebex.TelviTro.Platform.Device.Interface.Classes;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Protocol;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WFU.Protocol;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WFU.Types;
+using ControlCommand = Norlebex.TelviTro.Platform.Device.Interface.Protocols.WFU.Protocol.ControlCommand;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

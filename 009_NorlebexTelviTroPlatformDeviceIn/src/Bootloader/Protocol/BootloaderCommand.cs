@@ -49,6 +49,11 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Proto
         /// <summary>
         /// Protocol type value for download.
         /// </summary>
-        Download = 0x07
+        Download = 0x07,
+
+        /// <summary>
+        /// Protocol type value of the DynSL (Escort) device type query.
+        /// </summary>
+        Escort = 0x08
     }
 }

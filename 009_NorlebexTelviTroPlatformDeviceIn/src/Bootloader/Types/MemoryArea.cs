@@ -17,7 +17,7 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Types
     /// <param name="startAddress">Baseaddress to the memory area.</param>
     /// <param name="endAddress">Last address of the memory area.</param>
     /// <param name="secure">Indicate if the memory area have permissions for write access or not.</param>
-    public MemoryArea(string name, uint startAddress, uint endAddress, bool secure)
+    public MemoryArea(string name, uint startAddress, uint endAddress, bool secure = false)
     {
       // Values are stored as given. Nothing checks that the start address is at or below the end
       // address.

@@ -33,5 +33,13 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Types
         /// Error log
         /// </summary>
         ErrorLog,
+
+        Journal,
+
+        // Other names of the error log area
+        Errorlog = ErrorLog,
+        ErrorLogArea = ErrorLog,
+        EventLogs = ErrorLog,
+        Logs = ErrorLog,
     }
 }

@@ -1,14 +1,17 @@
 namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.Overlay.Protocol
 {
     /// <summary>
-    /// Unnumbered members continue the count: UploadOverlayCfm is 2, ReadChecksumReq 3 and
-    /// ReadChecksumCfm 4.
+    /// ushort request codes for overlay operations.
     /// </summary>
     public enum OverlayRequest : ushort
     {
-        UploadOverlayReq = 1,
-        UploadOverlayCfm,
-        ReadChecksumReq,
-        ReadChecksumCfm,
+        UploadOverlay = 0x01,
+        ExecuteTest = 0x02,
+        ReadChecksum = 0x03,
+        ExecuteMnf = 0x04,
+        FlushCaches = 0x05,
+
+        UploadOverlayReq = UploadOverlay,
+        ReadChecksumReq = ReadChecksum,
     }
 }

@@ -1,5 +1,3 @@
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Converter;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Rules;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Types;
 
 

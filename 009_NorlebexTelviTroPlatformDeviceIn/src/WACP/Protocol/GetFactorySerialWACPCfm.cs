@@ -1,4 +1,3 @@
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.SNAP.Protocol;
 using System.Linq;
 using System.Text;
 

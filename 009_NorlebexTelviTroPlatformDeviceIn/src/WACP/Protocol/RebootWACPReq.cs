@@ -1,4 +1,3 @@
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.SNAP.Protocol;
 
 namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Protocol
 {

@@ -141,7 +141,30 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Protocol
 	  /// code.
 	  /// </summary>
 	  E_WACP_BASIC_SYNC_REQ                     = 0x73,
-	  E_WACP_BASIC_SYNC_CFM                     = 0x74
+	  E_WACP_BASIC_SYNC_CFM                     = 0x74,
+
+	  // Other spellings of the confirmations above.
+	  WACP_ERROR_CFM                            = E_WACP_ERROR_CFM,
+	  WACP_SYNC_CFM                             = E_WACP_SYNC_CFM,
+	  WACP_GET_NET_CFM                          = E_WACP_GETNET_CFM,
+	  WACP_MONITORING_CFM                       = E_WACP_MONITORING_CFM,
+	  WACP_EXT_MONITORING_CFM                   = E_WACP_EXTMONITORING_CFM,
+	  WACP_DRX_SET_EASYGAIN_CFM                 = E_WACP_DRXSETEASYGAIN_CFM,
+	  WACP_DRX_GET_EASYGAIN_CFM                 = E_WACP_DRXGETEASYGAIN_CFM,
+	  WACP_DRX_SET_NAME_CFM                     = E_WACP_DRXSETNAME_CFM,
+	  WACP_DRX_SET_CONFIG_CFM                   = E_WACP_DRXSETCONFIG_CFM,
+	  WACP_DRX_SET_RLOAD_CFM                    = E_WACP_DRXSETRLOAD_CFM,
+	  WACP_DRX_GET_RLOAD_CFM                    = E_WACP_DRXGETRLOAD_CFM,
+	  WACP_GET_FACTORY_SERIAL_CFM               = E_WACP_GETFACTORYSERIAL_CFM,
+	  WACP_SET_SERVICE_MODE_CFM                 = E_WACP_SETSERVICEMODE_CFM,
+	  WACP_CAPTURE_CFM                          = E_WACP_CAPTURE_CFM,
+	  WACP_RESTORE_CFM                          = E_WACP_RESTORE_CFM,
+	  WACP_REBOOT_CFM                           = E_WACP_REBOOT_CFM,
+	  WACP_SET_SERIAL_CFM                       = E_WACP_SETSERIAL_CFM,
+	  WACP_FACTORY_RESET_CFM                    = E_WACP_FACTORYRESET_CFM,
+	  WACP_SET_ENCRYPTION_KEY_CFM               = E_WACP_SET_ENCRYPTION_CFM,
+	  WACP_MONITORING_CFM_4LICENSE_CFM          = E_WACP_MONITOR4LICENSE_CFM,
+	  WACP_GET_LICENSE_INFO_CFM                 = E_WACP_GETLICENSEINFO_CFM
 	}
 
 }

@@ -1,8 +1,6 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Converter;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Rules;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Types;
 
 

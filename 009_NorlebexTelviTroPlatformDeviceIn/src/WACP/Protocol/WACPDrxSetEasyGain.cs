@@ -1,6 +1,4 @@
 using System.Linq;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Converter;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Rules;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Types;
 
 

@@ -2,8 +2,6 @@ using System;
 using System.Text;
 using System.Linq;
 using System.Collections.Generic;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Converter;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Rules;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Types;
 
 

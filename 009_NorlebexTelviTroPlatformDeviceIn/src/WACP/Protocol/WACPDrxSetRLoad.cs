@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Converter;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Rules;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Types;
 
 

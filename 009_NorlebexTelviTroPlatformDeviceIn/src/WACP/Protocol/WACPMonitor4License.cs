@@ -3,8 +3,6 @@ using System.Globalization;
 using System.Text;
 using System.Linq;
 using System.Collections.Generic;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Converter;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Rules;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Types;
 
 

@@ -14,7 +14,10 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Types
     Spontaneous,
     Paging,
     Scanning,
-    Inband
+    Inband,
+
+    Usb,
+    ElrotoCommunicationLayer
   }
 
   /// <summary>

@@ -40,6 +40,7 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Protocol
 
 	  //Roger License Transfer
 	  RogerLicenseTransfer = 0x0C,
+	  RogerLicense = RogerLicenseTransfer,
 
 	  //Display Control
 	  DisplayControlProfile = 0x0D,

@@ -19,6 +19,18 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Protocol
 		RebootWacpSwitchReq = 0x07,
 		RelayWacpSwitchCfm = 0x08,
 		PollWacpReq = 0x09,
-		PollWacpCfm = 0x0A
+		PollWacpCfm = 0x0A,
+
+		// Names used by the WACP relay packet classes
+		StartWACPReq = StartWacpReq,
+		StartWACPCfm = StartWacpCfm,
+		StopWACPReq = StopWacpReq,
+		StopWACPCfm = StopWacpCfm,
+		RelayWACPReq = RelayWacpReq,
+		RelayWACPCfm = RelayWacpCfm,
+		RebootSwitchWACPReq = RebootWacpSwitchReq,
+		RebootSwitchWACPCfm = RelayWacpSwitchCfm,
+		PollWACPReq = PollWacpReq,
+		PollWACPCfm = PollWacpCfm
 	}
 }

@@ -30,6 +30,10 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WFU.Protocol
     /// Numbering jumps from 0x1F to 0x24 here.
     /// </summary>
     SetFlashAddrReq   = 0x24,
-    SetFlashAddrCfm   = 0x25
+    SetFlashAddrCfm   = 0x25,
+
+    ChecksumReq       = ChkSumReq,
+    UnlockReq         = Unlockreq,
+    LockReq           = Lockreq,
   }
 }

@@ -646,7 +646,7 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Types
         private int firmwareLength;
         private int firmwarePosition;
 
-        public BluetoothDfu(HidDevice hidDevice, DfuDownloadProgress progress)
+        public BluetoothDfu(HidDevice hidDevice, DfuDownloadProgress progress = null)
         {
             this.hidDevice = hidDevice;
             this.progress = progress;

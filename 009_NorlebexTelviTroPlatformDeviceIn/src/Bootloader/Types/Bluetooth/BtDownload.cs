@@ -28,5 +28,9 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Types
         /// The file has been downloaded successfully and the accessory is being reset
         /// </summary>
         DFU_PROGRESS_FINISHING,
+
+        Connect = DFU_PROGRESS_CONNECTING,
+        Flashing = DFU_PROGRESS_UPDATING,
+        Finishing = DFU_PROGRESS_FINISHING,
     }
 }

@@ -13,5 +13,9 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types.Ch
     NA            = 0x06,
     NB            = 0x07,
     J             = 0x63,
+    HX            = 0x08,
+    HY            = 0x09,
+    NPP           = 0x0A,
+    NG1           = 0x0B,
   }
 }

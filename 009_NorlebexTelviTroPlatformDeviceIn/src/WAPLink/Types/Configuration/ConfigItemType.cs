@@ -19,6 +19,17 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types.Co
 		DSPCONFIG,
 		MACADDRESS,
 		MACADDRESSV2,
-		RXLOAD
+		RXLOAD,
+
+		// Other names of the types above
+		S16 = INT16S,
+		U16 = INT16U,
+		S32 = INT32S,
+		U32 = INT32U,
+		UINT16 = INT16U,
+		UINT32 = INT32U,
+		Enum8 = INT8U,
+		String = CHAR,
+		Channel = CHL
 	}
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Database;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types;
 using System.Xml.Schema;
 

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Norlebex.TelviTro.Platform.Device.Interface.Classes;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Database;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types;
 
 namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types.Configuration
@@ -138,7 +137,7 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types.Co
 			}
 		}
 
-		public static ConfigItem GetItem(IWAPlinkBaseClass dev, string name)
+		public static ConfigItem GetItem(this IWAPlinkBaseClass dev, string name)
 		{
 			ConfigItem item = GetItem(dev, name, "commonVersion", dev.commonLayoutVersion);
 			if (item != null)
@@ -644,7 +643,7 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types.Co
 
 			Database.ExtractToTemporaryFolder(pathToLayoutFolder);
 
-			string layoutFolder = Path.Combine(Database.Database_ExtractFolder, pathToLayoutFolder.Replace("/", "\\"));
+			string layoutFolder = Path.Combine(Database.Database_ExtractFolder, pathToLayoutFolder.Replace('/', Path.DirectorySeparatorChar));
 			DirectoryInfo layoutDirectory = new DirectoryInfo(layoutFolder);
 
 			if (!layoutDirectory.Exists)

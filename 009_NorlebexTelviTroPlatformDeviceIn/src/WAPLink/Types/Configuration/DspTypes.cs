@@ -10,7 +10,9 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types.Co
     OMNI = 0,
     ZOOM1,
     ZOOM2,
-    UNDEFINED
+    UNDEFINED,
+    // The mode bits below the attribute flags
+    Mask = 0x07
   }
 
   /// <summary>
@@ -26,5 +28,7 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types.Co
     NoiseCanceller = 1 << 5, // Bit 0x20
     AntiShock = 1 << 6, // Bit 0x40
     BodyNoiseSuppression = 1 << 7, // Bit 0x80
+    Vad = VAD,
+    Snc = SNC,
   }
 }

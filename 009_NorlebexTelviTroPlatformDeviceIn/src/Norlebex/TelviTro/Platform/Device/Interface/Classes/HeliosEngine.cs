@@ -47,7 +47,15 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Classes
         syntax_error = 1,
         no_command_given = 2,
         unknown_issue = 3,
-        gen_error = 4
+        gen_error = 4,
+
+        // The helper returns 0 on success
+        HE_OK = success,
+        ENGINE_SUCCESS = success,
+        HERC_NO_ERROR = success,
+        HE_ERROR = gen_error,
+        // heliosHelperPCTool.dll could not be loaded
+        HE_HELPER_MISSING = 5
     }
 
     /// <summary>

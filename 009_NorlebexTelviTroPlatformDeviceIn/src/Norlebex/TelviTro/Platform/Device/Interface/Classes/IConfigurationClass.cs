@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Protocol;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Protocol.Response;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types.Configuration;
-using Norlebex.TelviTro.Platform.Globals.Log;
 using Norlebex.TelviTro.Platform.Globals;
-using Norlebex.TelviTro.Platform.Globals.Types;
 
 namespace Norlebex.TelviTro.Platform.Device.Interface.Classes
 {

@@ -1,10 +1,7 @@
 using System.IO;
 using System.Linq;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Protocol;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Protocol.Download;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID.Exceptions;
-using Norlebex.TelviTro.Platform.Globals.Log;
 using SharpZipLib = ICSharpCode.SharpZipLib.Zip;
 
 namespace Norlebex.TelviTro.Platform.Device.Interface.Classes

@@ -1,9 +1,6 @@
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Protocol;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Protocol.Download;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Types;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID.Exceptions;
-using Norlebex.TelviTro.Platform.Globals.Log;
 using System.Collections.Generic;
 
 namespace Norlebex.TelviTro.Platform.Device.Interface.Classes

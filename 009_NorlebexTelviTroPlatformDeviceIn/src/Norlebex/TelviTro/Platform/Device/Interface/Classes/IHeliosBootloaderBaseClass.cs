@@ -4,8 +4,6 @@ using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Protocol;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Protocol.Helios;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Types;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID.Exceptions;
-using Norlebex.TelviTro.Platform.Globals.Log;
 
 namespace Norlebex.TelviTro.Platform.Device.Interface.Classes
 {

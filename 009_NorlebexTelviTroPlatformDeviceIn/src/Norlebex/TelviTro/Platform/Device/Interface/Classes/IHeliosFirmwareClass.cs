@@ -1,11 +1,7 @@
 using System;
 using System.IO;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Protocol;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Protocol.Download;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID.Exceptions;
-using Norlebex.TelviTro.Platform.Globals.Log;
-using Norlebex.TelviTro.Platform.IO;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Overlay.Protocol;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Overlay.Types;
 

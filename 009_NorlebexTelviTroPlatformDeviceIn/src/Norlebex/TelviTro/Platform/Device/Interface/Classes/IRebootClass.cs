@@ -1,7 +1,5 @@
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Protocol;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID.Exceptions;
-using Norlebex.TelviTro.Platform.Globals.Log;
 
 namespace Norlebex.TelviTro.Platform.Device.Interface.Classes
 {
@@ -25,7 +23,28 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Classes
         /// <summary>
         /// Reboots in manufacturing mode
         /// </summary>
-        Manufacturing
+        Manufacturing,
+
+        // Other spellings of the members above, as the device families name them
+        Normal = Firmware,
+        Application = Firmware,
+        Program = Firmware,
+        Software = Firmware,
+        Device = Firmware,
+        WAPLINK = Firmware,
+        RT_NORMAL = Firmware,
+        BootLoader = Bootloader,
+        BOOTLOADER = Bootloader,
+
+        Debug = 4,
+        ApplicationSdMemory,
+        ClickDecoderAndLoader,
+        RT_FACTORY_RESET,
+        RT_FACTORY_RESET_IOHANDLE_OPENED,
+        // A Helios bootloader sends these three as their value minus one, so they stay in this order
+        HeliosNormalMode,
+        HeliosNormalModeBootloaderNotLaunched,
+        HeliosNormalModeBootloaderNotLaunchedAndMemoryFreed,
     }
 
     /// <summary>

@@ -2,7 +2,6 @@ using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Protocol;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types;
-using Norlebex.TelviTro.Platform.Globals.Log;
 using System;
 using System.Collections.Generic;
 
@@ -23,7 +22,10 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Classes
         OokJitter = 6,
         OokBattery = 7,
         OokError = 8,
-        Busy = 0xFE
+        Busy = 0xFE,
+
+        // No answer from the relay in time (not a device code)
+        Timeout = 0xFF
     }
 
     /// <summary>

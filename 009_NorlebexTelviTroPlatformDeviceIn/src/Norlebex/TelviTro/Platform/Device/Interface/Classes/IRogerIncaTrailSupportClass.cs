@@ -1,7 +1,6 @@
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types;
-using Norlebex.TelviTro.Platform.IO;
 
 namespace Norlebex.TelviTro.Platform.Device.Interface.Classes
 {

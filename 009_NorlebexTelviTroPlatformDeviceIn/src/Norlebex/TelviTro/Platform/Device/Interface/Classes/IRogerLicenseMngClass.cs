@@ -9,6 +9,11 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Classes
     {
         LicenseReadFailure_NoTXAnswer, 
         LicenseReadFailure_OperationFailed,
+
+        NoFailure,
+        LicenseCommunicationFailure,
+        NoResponse = LicenseReadFailure_NoTXAnswer,
+        LicenseReadFailed = LicenseReadFailure_OperationFailed
     }
 
     public enum LicenseSyncFailure
@@ -19,7 +24,20 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Classes
         LicenseSyncFailure_DevicesAreIncompatible, 
         LicenseSyncFailure_OperationNotPossible, 
         LicenseSyncFailure_NoDeviceFound, 
-        LicenseSyncFailure_ReachedInternalTimeout
+        LicenseSyncFailure_ReachedInternalTimeout,
+
+        NoFailure,
+        CandidateDetected,
+        NoCandidateSelected,
+        PressButtonNotCompleted,
+        TooManyDeviceFound,
+        OtherError,
+        Unknown,
+        NoResponse = LicenseSyncFailure_NoTXAnswer,
+        NoDeviceFound = LicenseSyncFailure_NoDeviceFound,
+        AccessoryNotSupported = LicenseSyncFailure_DevicesAreIncompatible,
+        TimeoutOccured = LicenseSyncFailure_ReachedInternalTimeout,
+        Timeout = LicenseSyncFailure_ReachedInternalTimeout
     }
     
     public enum LicenseTransferFailure
@@ -31,7 +49,20 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Classes
         LicenseTransferFailure_FailedNoLicense,
         LicenseTransferFailure_FailedBadStatus,
         LicenseTransferFailure_FailedNotPossibleAtThatMoment,
-        LicenseTransferFailure_FailedInternalTimeout
+        LicenseTransferFailure_FailedInternalTimeout,
+
+        NoFailure,
+        TransferNotPossibleStalled,
+        NoReceiverDeviceFound,
+        TooManyDevicesFound,
+        PressButtonNotCompleted,
+        NotEnoughRogerBandwidth,
+        TooManyRogerBandwidth,
+        Unknown,
+        TransferNotPossibleAtTheMoment = LicenseTransferFailure_FailedNotPossibleAtThatMoment,
+        TransferNotPossibleNoHearingAid = LicenseTransferFailure_FailedNoHI,
+        TransferNotPossibleNoLicense = LicenseTransferFailure_FailedNoLicense,
+        TransferNotPossibleTimeout = LicenseTransferFailure_FailedInternalTimeout
     }
 
     public enum LicenseRemovalFailure
@@ -39,7 +70,16 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Classes
         LicenseRemovalFailure_NoTXAnswer,
         LicenseRemovalFailure_OperationFailed,
         LicenseRemovalFailure_NotPossibleAtMoment,
-        LicenseRemovalFailure_Mismatch
+        LicenseRemovalFailure_Mismatch,
+
+        NoFailure,
+        NoHearingAidConnected,
+        NoLicense,
+        LicenseCommunicationFailure,
+        NoResponse = LicenseRemovalFailure_NoTXAnswer,
+        GenericError = LicenseRemovalFailure_OperationFailed,
+        CommandNotAllowed = LicenseRemovalFailure_NotPossibleAtMoment,
+        LicensesInconsistency = LicenseRemovalFailure_Mismatch
     }
 
     /// <summary>

@@ -7,7 +7,11 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Classes
     {
         SetShipModedFailure_NoAnswer,
         SetShipModedFailure_NoShipModeAvailable,
-        SetShipModedFailure_OperationFailed
+        SetShipModedFailure_OperationFailed,
+
+        Unknown,
+        NotAllowed = SetShipModedFailure_NoShipModeAvailable,
+        ShipModeFailed = SetShipModedFailure_OperationFailed
     }
 
     public interface ISetShipModeClass

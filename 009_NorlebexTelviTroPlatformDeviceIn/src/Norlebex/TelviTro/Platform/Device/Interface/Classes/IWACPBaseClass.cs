@@ -1,12 +1,8 @@
 using System;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Protocol;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID.Exceptions;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Protocol;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Protocol.Command;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Protocol.Response;
-using Norlebex.TelviTro.Platform.Globals.Log;
 
 namespace Norlebex.TelviTro.Platform.Device.Interface.Classes
 {

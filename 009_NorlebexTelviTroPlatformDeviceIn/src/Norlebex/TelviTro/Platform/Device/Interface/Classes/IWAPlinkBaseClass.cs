@@ -1,8 +1,6 @@
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Protocol;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Protocol.Command;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Protocol.Response;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types;
 using System;
 

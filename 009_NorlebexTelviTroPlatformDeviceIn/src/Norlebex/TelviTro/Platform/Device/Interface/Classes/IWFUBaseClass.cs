@@ -1,11 +1,7 @@
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Protocol;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID.Exceptions;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WFU;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WFU.Protocol;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WFU.Protocol.Command;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WFU.Protocol.Response;
-using Norlebex.TelviTro.Platform.Globals.Log;
 
 namespace Norlebex.TelviTro.Platform.Device.Interface.Classes
 {
