@@ -9,6 +9,7 @@ using Norlebex.General.Core;
 using Norlebex.General.Presentation.Interop;
 using Norlebex.General.Presentation.Localization;
 using Norlebex.General.Presentation.Windows;
+using IContainer = Norlebex.TelviTro.DMFirmwareUpgradeApp.UserInterface.Infrastructure.IContainer;
 
 namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.UserInterface
 {

@@ -48,7 +48,7 @@ namespace Norlebex.TelviTro.Platform.Tasks
       ///<summary>
       ///Instance constructor.
       ///</summary>
-      public ControlInfo(Control control, int priority)
+      public ControlInfo(Control control = null, int priority = 0)
       {
         this.control = control;
         this.priority = priority;

@@ -1,5 +1,4 @@
 using System.Windows;
-using Norlebex.TelviTro.Platform.UserInterface.Container;
 using Norlebex.General.IoC;
 
 namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.Launcher.Container

@@ -3,7 +3,9 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.FmSuccesswa
 	public enum FmSuccesswareResult
 	{
 		Retry,
-		Cancel
+		Cancel,
+		EcrSignedSuccessfully = Retry,
+		Cancelled = Cancel
 	}
 
 	/// <summary>

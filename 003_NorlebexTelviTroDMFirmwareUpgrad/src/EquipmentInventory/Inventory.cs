@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.EquipmentInventory.Modification;
 using Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.EquipmentInventory.Repository;
 using Norlebex.General.Core.Collections;
 
@@ -71,7 +70,7 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.EquipmentIn
 
         public IEditableInventoryItem AddNew(string deviceType, string serialNumber, string clientName, string clientFirstname, string firmwareVersion)
         {
-            var decorator = new EditableInventoryItemDecorator(new InventoryItem
+            var decorator = Decorate(new InventoryItem
             {
                 DeviceType = deviceType,
                 SerialNumber = serialNumber,

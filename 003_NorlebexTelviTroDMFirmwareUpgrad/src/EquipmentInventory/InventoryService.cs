@@ -232,13 +232,13 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.EquipmentIn
             {
                 var detectUnitWorkflow = _workflowFactory.CreateWorkflow<IDetectAndAddDeviceWorkflow>().Initialize(_currentInventory, source);
                 DetectDeviceWorkflowResult detectResult = detectUnitWorkflow.Run();
-                // Success selects the newly added entry. An aborted run that found the device
+                // Success selects the newly added entry. A cancelled run that found the device
                 // already listed selects that entry instead.
                 if (detectResult.Result == WorkflowResult.Successful)
                 {
                     SelectedItem = detectResult.NewItem;
                 }
-                else if (detectResult.Result == WorkflowResult.Aborted && detectResult.ExistingItem != null)
+                else if (detectResult.Result == WorkflowResult.Canceled && detectResult.ExistingItem != null)
                 {
                     // no updating of the properties
                     SelectedItem = detectResult.ExistingItem;
@@ -294,7 +294,7 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.EquipmentIn
         {
             if (_stateMachine.IsIn<OpenedModifiedState>())
             {
-                if (DoAskSaveChanges() == WorkflowResult.Aborted)
+                if (DoAskSaveChanges() == WorkflowResult.Canceled)
                 {
                     e.Cancel = true;                                                                                                               
                 }

@@ -113,8 +113,7 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Tools
 
 				var clone = new FlowDocument();
 				var destRange = new TextRange(clone.ContentStart, clone.ContentEnd);
-				// The stream is not rewound after saving, so what Load reads depends on the
-				// stream's position at this point.
+				stream.Position = 0;
 				destRange.Load(stream, DataFormats.Xaml);
 				return clone;
 			}

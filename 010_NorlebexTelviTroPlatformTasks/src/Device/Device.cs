@@ -1,15 +1,8 @@
 using System.Collections.Generic;
 using Norlebex.TelviTro.Platform.Device.Interface.Classes;
-using Norlebex.TelviTro.Platform.Device.Interface.Exceptions;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types.Configuration;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WFU.Types;
-using Norlebex.TelviTro.Platform.Device.Interface.Types;
-using Norlebex.TelviTro.Platform.Globals.Lib.ProductUseCases;
-using Norlebex.TelviTro.Platform.Tasks.Device.Interface;
-using Norlebex.TelviTro.Platform.Tasks.Exceptions;
-using Norlebex.TelviTro.Platform.Tasks.Interface.Classes;
-using Norlebex.TelviTro.Platform.Globals.Exceptions;
 
 namespace Norlebex.TelviTro.Platform.Tasks.Device
 {

@@ -6,6 +6,7 @@ using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Types;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WFU.Types;
 using Norlebex.TelviTro.Platform.Tasks.Device.Managers.DMDevices;
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;
 
@@ -95,6 +96,95 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
             return null;
 
 
+        }
+
+        /// <summary>
+        /// Detects the usb devices.
+        /// </summary>
+        /// <param name="updateFirmware">true to list the devices waiting in bootloader mode too, which only a firmware update brings back.</param>
+        /// <returns>IList&lt;IDevice&gt;.</returns>
+        public IList<IDevice> DetectUsbDevice(bool updateFirmware)
+        {
+            if (!USBDeviceMonitor.IsStarted)
+            {
+                USBDeviceMonitor.Start();
+                while (!USBDeviceMonitor.IsRegistered) ;
+            }
+
+            IList<IDevice> devices = new List<IDevice>();
+            foreach (var elrotoDevice in USBDeviceMonitor.Devices)
+            {
+                // Application mode: identity and firmware version come from the accessory info.
+                var wapdevice = elrotoDevice as IWAPlinkBaseClass;
+                if (wapdevice != null)
+                {
+                    var devicetype = wapdevice.AccessoryInfo.DeviceType;
+                    devices.Add(new Device(devicetype, wapdevice.Id,
+                        GetProductNameFromElrotoType(devicetype, elrotoDevice),
+                        wapdevice.AccessoryInfo.DeviceSerialNumber,
+                        new FirmwareVersion((uint)wapdevice.AccessoryInfo.VersionMajor,
+                            (uint)wapdevice.AccessoryInfo.VersionIntermediate,
+                            (uint)wapdevice.AccessoryInfo.VersionMinor), DefaultBatteryStatus, false, null, false, elrotoDevice, null));
+                    continue;
+                }
+
+                // Bootloader mode: only the bootloader version is known; the firmware service
+                // reads the accessory type from the device itself.
+                var bootloaderDevice = elrotoDevice as IBootloaderBaseClass;
+                if (updateFirmware && bootloaderDevice != null)
+                {
+                    devices.Add(new Device(0, bootloaderDevice.Id, bootloaderDevice.TypeDescription, string.Empty,
+                        new FirmwareVersion(bootloaderDevice.Version, bootloaderDevice.Revision, bootloaderDevice.MinorRevision),
+                        DefaultBatteryStatus, false, null, true, elrotoDevice, null));
+                }
+            }
+            return devices;
+        }
+
+        /// <summary>
+        /// Reads the data of the usb device.
+        /// </summary>
+        /// <param name="device">The device.</param>
+        /// <returns>DeviceData.</returns>
+        public DeviceData ReadDataFromUsbDevice(IDevice device)
+        {
+            if (!USBDeviceMonitor.IsStarted)
+            {
+                USBDeviceMonitor.Start();
+                while (!USBDeviceMonitor.IsRegistered) ;
+            }
+
+            bool deviceInBootloaderMode = false;
+            IElrotoDevice elrotoDevice = USBMonitor.GetUSBDevice(device.Id, ref deviceInBootloaderMode);
+            if (elrotoDevice == null)
+                throw new ReadDataException(ReadDataException.Failure.DeviceCanNotBeRead_cant_retrieve_device_on_usb_with_matching_ID);
+            if (deviceInBootloaderMode)
+                throw new ReadDataException(ReadDataException.Failure.DeviceCanNotBeRead_cant_retrieve_device_on_usb_in_bootloadermode);
+            IConfigurationClass configDevice = elrotoDevice as IConfigurationClass;
+            if (configDevice == null)
+                throw new ReadDataException(ReadDataException.Failure.DeviceCanNotBeRead_unsupportedProduct);
+
+            // The displayed serial number replaced the elroto serial number in newer firmwares.
+            string serialNumber = GetItemValue(configDevice, heliosDisplayedSerialNumberItemName).Trim();
+            if (serialNumber.Length == 0)
+                serialNumber = GetItemValue(configDevice, ElrotoSerialNumberItemName).Trim();
+            if (serialNumber.Length == 0)
+                throw new ReadDataException(ReadDataException.Failure.DeviceCanNotBeRead_missing_serial_number);
+
+            // Byte 1 is the major and byte 0 the minor part, as in the firmware service.
+            ConfigItem hardwareVersionItem = ConfigItems.GetItem((IWAPlinkBaseClass)configDevice, HardwareVersionItemName);
+            if (hardwareVersionItem != null)
+                hardwareVersionItem = configDevice.ReadData(hardwareVersionItem.Index);
+            if ((hardwareVersionItem == null) || (hardwareVersionItem.Data == null) || (hardwareVersionItem.Data.Length < 2))
+                throw new ReadDataException(ReadDataException.Failure.DeviceCanNotBeRead_missing_hardware_version);
+            string hardwareVersion = string.Format(CultureInfo.InvariantCulture, "{0}.{1}", hardwareVersionItem.Data[1], hardwareVersionItem.Data[0]);
+
+            // A device without the client name items shows no names and cannot take any.
+            bool clientNameExists = ConfigItems.GetItem((IWAPlinkBaseClass)configDevice, "clientName") != null;
+            bool clientFirstNameExists = ConfigItems.GetItem((IWAPlinkBaseClass)configDevice, "clientFirstName") != null;
+            return new DeviceData(serialNumber, new HardwareVersion(hardwareVersion),
+                GetItemValue(configDevice, "clientName").Trim(), GetItemValue(configDevice, "clientFirstName").Trim(),
+                clientNameExists, clientFirstNameExists, clientNameExists);
         }
 
         /// <summary>
@@ -926,9 +1016,9 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
                     if (exInfos == null)
                         throw new WriteDataException(WriteDataException.Failure.WriteDMReceiverError);
 
-                    // retryCounter is passed by ref and may be updated by SetName, but its value
+                    // retryCounter is set by SetName as its out error code, but its value
                     // is not used after the call.
-                    bRes = wapDev.RelayWACP.SetName(clientName, ref retryCounter);
+                    bRes = wapDev.RelayWACP.SetName(clientName, out retryCounter);
 
 
                 }

@@ -3,7 +3,6 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
     using Norlebex.TelviTro.Platform.Device.Devices;
     using Norlebex.TelviTro.Platform.Device.Interface;
     using Norlebex.TelviTro.Platform.Device.Interface.Classes;
-    using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Services;
     using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types.Configuration;
     using System;
     using System.IO;

@@ -1,14 +1,5 @@
 using System;
 using System.Windows;
-using Norlebex.TelviTro.Platform.Tasks.Device.Algorithm;
-using Norlebex.TelviTro.Platform.Tasks.Interface.Classes;
-using Norlebex.TelviTro.Platform.Tasks.Interface;
-using Norlebex.TelviTro.Platform.Tasks.Device.Interface;
-using Norlebex.TelviTro.Platform.Globals.Classes;
-using Norlebex.TelviTro.Platform.Tasks.RequiredInterface;
-using Norlebex.TelviTro.Platform.Tasks.RequiredInterface.Classes;
-using Norlebex.TelviTro.Platform.Tasks.Device.Algorithm.XMLStructure;
-using Norlebex.TelviTro.Platform.Globals.Interfaces;
 
 namespace Norlebex.TelviTro.Platform.Tasks.Device
 {

@@ -439,7 +439,7 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device {
                         try {
                             extraData = deviceAccessorService.ReadExtraDataFromDmDevice(deviceToRead);
                         }
-                        catch (Platform.Tasks.ReadDataException excp) {
+                        catch (Platform.Tasks.Device.ReadDataException excp) {
                             bReadExtra = false;
                             if (excp.Reason == ReadDataException.Failure.RELAYMISSING) {
                                 StringBuilder sb = new StringBuilder();

@@ -9,6 +9,13 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Compatibili
 		Upgraded,
 		Running,
 		Waiting,
-		Uptodate
+		Uptodate,
+		Detected,
+		Ignored,
+		Incompatible = NotCompatible,
+		Updated = Upgraded,
+		Updating = Running,
+		Updatable = Waiting,
+		UnNecessaryUpgrade = Uptodate
 	}
 }

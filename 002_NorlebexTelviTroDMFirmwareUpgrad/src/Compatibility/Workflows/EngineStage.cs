@@ -5,9 +5,9 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Compatibili
     /// </summary>
     public enum EngineStage
     {
-        Roger,
+        RogerUpgraderIntroduction,
         Connection,
-        Selection,
+        SelectProducts,
         Programming,
         Finish,
         Failure

@@ -8,6 +8,10 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Compatibili
         Complete,
         Waiting,
         NotConnectedDevice,
-        Running
+        Running,
+        Finished = Complete,
+        ProgrammingInProgress = Waiting,
+        RequiresReplugDeviceVisible = NotConnectedDevice,
+        Upgrading = Running
     }
 }

@@ -7,6 +7,9 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Compatibili
 	{
 		Upgrade, 
 		Downgrade,
-		NoUpdatePossible
+		NoUpdatePossible,
+		ToLatestFirmware = Upgrade,
+		ToCompatibleFirmware = Downgrade,
+		ProductFw = NoUpdatePossible
 	}
 }

@@ -10,7 +10,7 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.ReadData.Wo
         ReadData,
         DisplayData,
         DisplayFailure,
-        EditUserNamePrepare,
-        EditUserName
+        EditUserName,
+        EditUserNameProgress
     }
 }

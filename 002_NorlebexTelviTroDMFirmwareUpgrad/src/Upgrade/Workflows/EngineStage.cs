@@ -6,7 +6,7 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Upgrade.Wor
     public enum EngineStage
     {
         Prepare,
-        Detect,
+        DetectDevice,
         SelectFirmware,
         InstallFirmware,
         Finish,

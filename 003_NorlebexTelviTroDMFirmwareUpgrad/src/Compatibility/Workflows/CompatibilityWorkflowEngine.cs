@@ -1,3 +1,4 @@
+using Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Common;
 using Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Common.Workflows;
 using Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Compatibility.Workflows.Stages;
 using Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Tools;
@@ -25,7 +26,7 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Compatibili
     /// State machine for the upgrade wizard. It keeps one stage object per EngineStage and advances
     /// on user actions set by its commands.
     /// </summary>
-    public abstract class CompatibilityWorkflowEngine : StateMachineWorkflowEngineBase<WorkflowResult, EngineStage, UserAction>, ICompatibilityWizard
+    public abstract class CompatibilityWorkflowEngine : StateMachineWorkflowEngineBase<WorkflowResult, EngineStage, UserAction>, ICompatibilityWizard, IEngineContext
     {
         private readonly CompatibilityStageFactory _compatibilityStageFactory;
         private readonly ObservableCollection<IProgrammableDevice> _deviceCollection;
@@ -35,7 +36,10 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Compatibili
         private bool _isCancelProgrammingRequested;
         private Dictionary<EngineStage, IEngineStage> _stages;
 
-        private static readonly EngineStage[] MajorStages;
+        private static readonly EngineStage[] MajorStages =
+        {
+            EngineStage.RogerUpgraderIntroduction, EngineStage.Connection, EngineStage.SelectProducts, EngineStage.Programming, EngineStage.Finish
+        };
 
         private Command _cancelConnectionCommand;
         private Command _continueConnectionCommand;
@@ -72,8 +76,6 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Compatibili
             // Subscribed right away, so every add or remove recomputes CanUserSelectStrategy.
             _deviceCollection.CollectionChanged += DeviceCollectionOnCollectionChanged;
         }
-
-        public event PropertyChangedEventHandler PropertyChanged;
 
         private void InitializeCommands()
         {
@@ -243,9 +245,7 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Compatibili
         protected override ProcessResult ProcessCurrentStage()
         {
             // Every EngineStage has an entry from InitializeStages, so the lookup cannot miss.
-            Result<ProcessResult, WorkflowResult> stageResult = _stages[CurrentStage].Process();
-
-            return stageResult.Unwrap();
+            return _stages[CurrentStage].Process().Unwrap<ProcessResult>();
         }
 
         private void DeviceCollectionOnCollectionChanged(object sender, NotifyCollectionChangedEventArgs notifyCollectionChangedEventArgs)
@@ -259,11 +259,6 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Compatibili
         {
             _cancelConnectionCommand.RaiseCanExecuteChanged();
             _continueConnectionCommand.RaiseCanExecuteChanged();
-        }
-
-        protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
     }
 }

@@ -10,6 +10,7 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Compatibili
     {
         Cancel = 0,
         Continue,
-        Back
+        Back,
+        Exit = Cancel
     }
 }

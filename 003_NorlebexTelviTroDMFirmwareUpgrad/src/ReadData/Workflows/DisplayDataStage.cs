@@ -14,7 +14,7 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.ReadData.Wo
 			switch (userAction)
 			{
 				case UserAction.EditUser:
-					return context.MoveToStage(EngineStage.EditUser);
+					return context.MoveToStage(EngineStage.EditUserName);
 				case UserAction.Continue:
 					return context.FinishWorkflow(ReadDataWorkflowResult.Successful(context.DeviceData));
 				case UserAction.Cancel:

@@ -20,20 +20,20 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.ReadData.Wo
 				if (!writeNamesResult)
 				{
 					// A false result without an exception is mapped to its own failure reason.
-					context.FailureReason = ReadDataException.Failure.FailToUpdateUserNameOnDevice;
-					return context.MoveToStage(EngineStage.Failure);
+					context.FailureReason = ReadDataException.Failure.WriteUserNameNotPossible;
+					return context.MoveToStage(EngineStage.DisplayFailure);
 				}
 				return context.MoveToStage(EngineStage.Detect);
 			}
 			catch (ReadDataException ex)
 			{
 				context.FailureReason = ex.Reason;
-				return context.MoveToStage(EngineStage.Failure);
+				return context.MoveToStage(EngineStage.DisplayFailure);
 			}
 			catch (WriteDataException ex)
 			{
 				context.FailureReason = ex.Reason;
-				return context.MoveToStage(EngineStage.Failure);
+				return context.MoveToStage(EngineStage.DisplayFailure);
 			}
 		}
 

@@ -21,9 +21,9 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.ReadData.Wo
 					// Edits are bound straight into the device data, so Cancel has to put the
 					// captured values back.
 					context.UpdateClientName(clientName, clientFirstName);
-					return context.MoveToStage(EngineStage.DataDisplay);
+					return context.MoveToStage(EngineStage.DisplayData);
 				case UserAction.Continue:
-					return context.MoveToStage(EngineStage.EditUserProgress);
+					return context.MoveToStage(EngineStage.EditUserNameProgress);
 			}
 
 			return context.ThrowInvalidUserAction(userAction);

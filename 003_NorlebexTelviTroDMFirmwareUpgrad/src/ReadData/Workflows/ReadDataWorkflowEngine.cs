@@ -23,13 +23,13 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.ReadData.Wo
 		IReadDataWizard, IEngineContext
 	{
 		/// <summary>
-		/// Only these stages are shown as wizard steps; the edit stages map onto DataDisplay.
+		/// Only these stages are shown as wizard steps; the edit stages map onto DisplayData.
 		/// </summary>
 		private static readonly EngineStage[] MajorStages = new[]
 		{
 			EngineStage.Prepare,
 			EngineStage.Detect,
-			EngineStage.DataDisplay
+			EngineStage.DisplayData
 		};
 
 		private readonly Command _continueCommand;
@@ -56,7 +56,7 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.ReadData.Wo
 
 		protected ReadDataWorkflowEngine(ILogService logService, Chinook.UiFramework.Workflows.IWorkflowWithBackgroundTaskContext engineContext,
 			IStageFactory stageFactory, IToolsService toolsService, IDeviceFirmwareService deviceFirmwareService)
-			: base(logService, engineContext, MajorStages, EngineStage.None)
+			: base(logService, engineContext, MajorStages, EngineStage.Prepare)
 		{
 			_toolsService = Guard.ArgumentNotNull(toolsService, "toolsService");
 			Guard.ArgumentNotNull(stageFactory, "stageFactory");
@@ -71,7 +71,7 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.ReadData.Wo
 			_failureInfo = new FailureInfo();
 
 			_stages = new Dictionary<EngineStage, IEngineStage>();
-			// Every enum value, including None, gets a stage from the factory, so the dictionary
+			// Every enum value gets a stage from the factory, so the dictionary
 			// lookups by CurrentStage always find an entry.
 			foreach (EngineStage stage in Enum.GetValues(typeof(EngineStage)))
 			{
@@ -191,9 +191,9 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.ReadData.Wo
 		{
 			switch (stage)
 			{
-				case EngineStage.EditUserProgress:
-				case EngineStage.EditUser:
-					return EngineStage.DataDisplay;
+				case EngineStage.EditUserNameProgress:
+				case EngineStage.EditUserName:
+					return EngineStage.DisplayData;
 			}
 
 			return base.GetMajorStageForStage(stage);

@@ -4,7 +4,7 @@ using Norlebex.General.Presentation.Workflows;
 namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Upgrade.Workflows
 {
     /// <summary>
-    /// Shows a failure to the user. Close is the only valid action here, and it ends the workflow
+    /// Shows a failure to the user. Cancel is the only valid action here, and it ends the workflow
     /// as cancelled.
     /// </summary>
     public class DisplayFailureStage : IEngineStage
@@ -13,7 +13,7 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Upgrade.Wor
         {
             var userAction = context.WaitForUserAction();
 
-            if (userAction == UserAction.Close)
+            if (userAction == UserAction.Cancel)
             {
                 return context.FinishWorkflow(WorkflowResult.Cancelled);
             }

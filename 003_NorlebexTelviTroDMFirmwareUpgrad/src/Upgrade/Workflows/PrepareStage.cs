@@ -4,8 +4,8 @@ using Norlebex.General.Presentation.Workflows;
 namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Upgrade.Workflows
 {
     /// <summary>
-    /// The first screen, where Cancel ends the workflow and Continue moves on to firmware
-    /// selection.
+    /// The first screen, where Cancel ends the workflow and Continue moves on to device
+    /// detection.
     /// </summary>
     public class PrepareStage : IEngineStage
     {
@@ -18,7 +18,7 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Upgrade.Wor
                 case UserAction.Cancel:
                     return context.FinishWorkflow(WorkflowResult.Cancelled);
                 case UserAction.Continue:
-                    return context.MoveToStage(EngineStage.SelectFirmware);
+                    return context.MoveToStage(EngineStage.DetectDevice);
             }
 
             return context.ThrowInvalidUserAction(userAction);

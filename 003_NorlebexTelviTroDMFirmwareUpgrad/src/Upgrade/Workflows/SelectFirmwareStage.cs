@@ -44,7 +44,7 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Upgrade.Wor
                 case UserAction.Cancel:
                     return context.FinishWorkflow(WorkflowResult.Cancelled);
                 case UserAction.Continue:
-                    return context.MoveToStage(EngineStage.Compatibility);
+                    return context.MoveToStage(EngineStage.InstallFirmware);
             }            
 
             return context.ThrowInvalidUserAction(userAction);

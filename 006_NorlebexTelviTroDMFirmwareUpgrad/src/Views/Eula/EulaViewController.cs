@@ -8,17 +8,6 @@ using Norlebex.General.Presentation.Localization;
 namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.UserInterface.Views.Eula
 {
     /// <summary>
-    ///     Exposes the EulaViewController as an <see cref="IEulaViewController" />.
-    /// </summary>
-    public interface IEulaViewController
-    {
-        /// <summary>
-        ///     Shows the eula view.
-        /// </summary>
-        void ShowEulaView();
-    }
-
-    /// <summary>
     ///     Controller which presents the eula view.
     /// </summary>
     public class EulaViewController : IEulaViewController

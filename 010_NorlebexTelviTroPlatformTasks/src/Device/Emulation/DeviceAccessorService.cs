@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WDC.Types;
 using Norlebex.TelviTro.Platform.Globals;
 
 namespace Norlebex.TelviTro.Platform.Tasks.Device.Emulation

@@ -6,6 +6,8 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.ReadData.Wo
     public enum ReadDataWorkflowMode
     {
         EditCustomer,
-        FetchData
+        FetchData,
+        ReadData = EditCustomer,
+        OneShotAndReturnResult = FetchData
     }
 }

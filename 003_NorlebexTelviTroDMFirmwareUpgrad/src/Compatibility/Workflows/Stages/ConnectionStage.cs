@@ -93,7 +93,7 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Compatibili
                 return Context.FinishWorkflow(WorkflowResult.Cancel);
             }
 
-            return Context.MoveToStage(EngineStage.Selection);
+            return Context.MoveToStage(EngineStage.SelectProducts);
         }
     }
 }

@@ -34,7 +34,7 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.ReadData.Wo
 			if (devices.Count > 1)
 			{
 				context.FailureReason = WorkflowFailures.MultipleDevicesDetected;
-				return context.MoveToStage(EngineStage.Failure);
+				return context.MoveToStage(EngineStage.DisplayFailure);
 			}
 
 			context.Device = devices[0];

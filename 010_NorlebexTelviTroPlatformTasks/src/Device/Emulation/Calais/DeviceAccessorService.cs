@@ -1,5 +1,4 @@
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WDC.Types;
 using System;
 using System.Collections.Generic;
 using System.Linq;

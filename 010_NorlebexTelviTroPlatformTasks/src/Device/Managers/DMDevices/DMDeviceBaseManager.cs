@@ -2,10 +2,6 @@ using System;
 using System.Threading;
 using System.Windows.Interop;
 
-using Norlebex.TelviTro.Platform.Device.Interface.CoreDevice;
-using Norlebex.TelviTro.Platform.Device.Interface.CoreDevice.EventParameters;
-using Norlebex.TelviTro.Platform.Device.Interface.CoreDevice.Interfaces;
-using Norlebex.TelviTro.Platform.Device.Interface.CoreDevice.Types;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Types;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WFU;
@@ -88,7 +84,7 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device.Managers.DMDevices {
                     while ((countAttempts < MaxAttemptsForMonitoring) &&
                            ((_receiverInfos == null) || (_receiverInfos.InternalID != ReceiverInternalID))) {
                         try {
-                            _receiverInfos = RelayWACP.Monitoring (ref status);
+                            _receiverInfos = RelayWACP.Monitoring (out status);
 
                             // if the MonitoringInfo is going to be reevaluated - invalidated the ExtMonitoring Too
                             _receiverExtInfos = null;
@@ -187,7 +183,7 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device.Managers.DMDevices {
                             if (_receiverExtInfos == null) {
                                 // Guarded so a result already obtained is not requested again on
                                 // later passes.
-                                _receiverExtInfos = RelayWACP.ExtMonitoring (ref status);
+                                _receiverExtInfos = RelayWACP.ExtMonitoring (out status);
                             }
                             // Extended data just changed, so the cached serial number is dropped.
                             _factorySerialNumber = null;
@@ -240,7 +236,7 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device.Managers.DMDevices {
                 // triggers another try.
                 while ((countAttempts < DefaultMaxAttempts) && (string.IsNullOrEmpty (_factorySerialNumber))) {
                     try {
-                        _factorySerialNumber = RelayWACP.GetFactorySerialNumber(ref status);
+                        _factorySerialNumber = RelayWACP.GetFactorySerialNumber(out status);
                         countAttempts++;
                     } catch (WACPMessageExceptions ex) {
                         switch (ex.Reason) {
@@ -446,7 +442,7 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device.Managers.DMDevices {
                 bool success=false;
                 for (int currentAttempt = 0; (currentAttempt < DefaultMaxAttempts) && (!success); currentAttempt++)
                 {
-                    success = RelayWACP.Reboot(ref status);
+                    success = RelayWACP.Reboot(out status);
                 }
 
                 if (success)

@@ -12,7 +12,6 @@ using System.Xml.Serialization;
 using Norlebex.TelviTro.Platform.Device.Interface;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Types;
-using Norlebex.TelviTro.Platform.Tasks.RequiredInterface;
 
 namespace Norlebex.TelviTro.Platform.Tasks.Device.Managers.DMDevices
 {

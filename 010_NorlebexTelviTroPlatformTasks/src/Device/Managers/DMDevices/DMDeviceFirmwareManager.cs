@@ -15,7 +15,6 @@ using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WFU.Types;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WFU;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.ProtoBuff;
 using Norlebex.TelviTro.Platform.Globals;
-using Norlebex.TelviTro.Platform.Tasks.RequiredInterface;
 
 
 using System.Windows.Interop;
@@ -859,7 +858,7 @@ public enum BatteryStatus : byte     // PRQA S sm10213 //The battery status enum
 
                 // Iono Firmware
                 Database.ExtractToTemporaryFolder(zipFilePath);
-                string folderPath = System.IO.Path.Combine(Database.Database_ExtractFolder, zipFilePath.Replace("/", "\\"));
+                string folderPath = System.IO.Path.Combine(Database.Database_ExtractFolder, zipFilePath.Replace('/', System.IO.Path.DirectorySeparatorChar));
 
                 // Target ROM
                 string fileName = string.Format("*.{0}.iono", targetedROM);

@@ -33,7 +33,7 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device.Managers.DMDevices
 
             try
             {
-                setOk = RelayWACP.SetSerialNumber(newSerialNumber, ref nostatus);
+                setOk = RelayWACP.SetSerialNumber(newSerialNumber, out nostatus);
             }
             //Given well know thrown exceptions
             catch (WACPMessageExceptions ex)
@@ -98,7 +98,7 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device.Managers.DMDevices
                 }
 
                 // Set Service Mode
-                if (!RelayWACP.SetServiceMode(enable == true ? (byte) 1 : (byte) 0, ref nostatus))
+                if (!RelayWACP.SetServiceMode(enable == true ? (byte) 1 : (byte) 0, out nostatus))
                 {
                     // A write refused by the relay returns here, before the caches below are
                     // cleared.
@@ -201,9 +201,9 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device.Managers.DMDevices
             try
             {
                 //get receiver infos (includes/triggers relay sync)
-                RelayWACP.Monitoring4License(ref nostatus);
+                RelayWACP.Monitoring4License(out nostatus);
                 //Get the number of licenses (for named user)
-                var licenseIfno = RelayWACP.GetRogerLicenseInformation(ref nostatus);
+                var licenseIfno = RelayWACP.GetRogerLicenseInformation(out nostatus);
                 nbOfLicenses = licenseIfno.LicenseStatus;
                 // Only statuses 0 and 1 are passed through. Every other value is reported as 0.
                 switch (licenseIfno.LicenseStatus)

@@ -7,10 +7,8 @@ using Norlebex.TelviTro.Platform.Device.Devices;
 using Norlebex.TelviTro.Platform.Device.Devices.Common;
 using Norlebex.TelviTro.Platform.Device.Devices.ARM9;
 using Norlebex.TelviTro.Platform.Device.Interface.Classes;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.External;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types.Configuration;
 using Norlebex.TelviTro.Platform.Device.Interface;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAP.Types;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Types;
 
 using System.IO;

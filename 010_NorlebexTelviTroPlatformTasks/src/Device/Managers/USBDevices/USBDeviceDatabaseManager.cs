@@ -7,7 +7,6 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device.Managers.USBDevices {
 	using Norlebex.TelviTro.Platform.Device.Devices.Common;
 	using Norlebex.TelviTro.Platform.Device.Devices.Helios;
 	using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types.Channels;
-	using Tasks.Interface.Types.Device;
 	using Norlebex.TelviTro.Platform.Device.Interface.Classes;
 	using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Types;
 	using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types.Configuration;

@@ -878,6 +878,178 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device.Managers.USBDevices
 
 		}
 		/// <summary>
+		/// Installs the firmware version on the USB device: finds its image in the database, captures
+		/// the device data, reboots into the bootloader, flashes the image, erases the logs and the
+		/// database parameters, reboots, restores the data and the displayed serial number, then
+		/// updates the Bluetooth firmware the ini file names. Helios devices get their .helios image
+		/// through the Helios bootloader, which keeps their data. Progress goes to callBack.
+		/// </summary>
+		/// <param name="targetedFW">Target firmware version ex: "2.0.8795"</param>
+		/// <param name="dllGeneration">Helios helper DLL generation of the target firmware</param>
+		/// <param name="callBack">Progress callback</param>
+		public void InstallFirmwareOnTransmitter(string targetedFW, uint dllGeneration, Globals.Globals.InstallFirmwareProgressCallback callBack)
+		{
+			const int totalProgressSteps = 5;
+			int progressStep = 0;
+			callBackProcedure = callBack;
+			progressPct = 0;
+			progressMessage = null;
+
+			if (string.IsNullOrEmpty(targetedFW))
+				throw new InstallFirmwareException(InstallFirmwareException.Failure.DeviceCannotBeProgrammed_USB_IndicatedFirmwareIsEmpty);
+			if (CurrentDevice == null)
+				throw new InstallFirmwareException(InstallFirmwareException.Failure.DeviceCannotBeProgrammed_USB_NoMoreValidDeviceDetected);
+
+			bool bootloaderMode = CurrentDevice is IBootloaderBaseClass;
+			bool helios = CurrentDevice is IHeliosFirmwareInfoClass || CurrentDevice is IHeliosFirmwareClass;
+			if (!bootloaderMode && !(CurrentDevice is IWAPlinkBaseClass))
+				throw new InstallFirmwareException(InstallFirmwareException.Failure.DeviceCannotBeProgrammed_USB_UnsupportedProduct);
+
+			// Image lookup: the ini file and the images it lists (ARM9) or the .helios file
+			string imagePath = helios ? GetHeliosFilePath(targetedFW) : GetIniFilePath(targetedFW);
+			if ((imagePath == null) || !File.Exists(imagePath))
+				throw new InstallFirmwareException(InstallFirmwareException.Failure.FirmwarePreparationError_USB_CouldntFindAValidFirmwareImageMatchingFwAndRomInDatabase);
+			firmwareImage = new FileInfo(imagePath);
+			DFUImage = null;
+			DFUVersion = null;
+			if (!helios)
+			{
+				foreach (IniFileTask task in new IniFileTaskCollection(firmwareImage))
+				{
+					if (task.TypeName != "flashWrite" && task.TypeName != "dfuWrite")
+						continue;
+					FileInfo imageFileInfo = new FileInfo(task.DirName + Path.DirectorySeparatorChar + task.FileName);
+					if (!imageFileInfo.Exists || !CheckCRCEmbedded(imageFileInfo))
+						throw new InstallFirmwareException(InstallFirmwareException.Failure.FirmwarePreparationError_USB_CouldntFindAValidFirmwareImageMatchingFwAndRomInDatabase);
+					if (task.TypeName == "dfuWrite")
+					{
+						DFUImage = imageFileInfo;
+						DFUVersion = task.VersionName;
+					}
+				}
+			}
+
+			// Capture the data the flash erases (a device already in bootloader mode has none to give)
+			byte[] capturedData = null;
+			string displayedSerialNumber = string.Empty;
+			if (!bootloaderMode)
+			{
+				displayedSerialNumber = GetDisplayedSerialNumber();
+				if (!helios)
+				{
+					capturedData = CaptureDatabase(progressPct, progressStep, totalProgressSteps, callBackProcedure);
+					if (capturedData == null)
+						throw new InstallFirmwareException(InstallFirmwareException.Failure.FirmwarePreparationError_USB_CouldntCaptureDataPriorToFWUpgrade);
+				}
+			}
+			progressStep++;
+			progressPct = (uint)(progressStep * 100) / totalProgressSteps;
+
+			// Reboot into the bootloader
+			uint numberOfHeliosProgressStates = helios ? GetNumberOfProgressStatesForHeliosFWUpdate(dllGeneration, ref progressStep, totalProgressSteps, bootloaderMode) : 0;
+			if (!bootloaderMode)
+			{
+				try
+				{
+					RebootDevice(RebootType.Bootloader, progressPct, progressStep, totalProgressSteps, callBackProcedure);
+				}
+				catch (RebootDeviceException)
+				{
+					throw new InstallFirmwareException(InstallFirmwareException.Failure.FirmwarePreparationError_USB_CouldntRebootDeviceInBootloaderModePriorToFWUpgrade);
+				}
+			}
+			progressStep++;
+			progressPct = (uint)(progressStep * 100) / totalProgressSteps;
+
+			// Flash the image
+			bool flashed;
+			USBDeviceMonitor.GetInstance().SilentMode(true);
+			try
+			{
+				if (helios)
+				{
+					IHeliosFirmwareClass heliosBootloader = CurrentDeviceInBLMode as IHeliosFirmwareClass;
+					if (heliosBootloader == null)
+						throw new InstallFirmwareException(InstallFirmwareException.Failure.DeviceCannotBeProgrammed_USB_DeviceIsNotInBootloaderModeAsExpected);
+					flashed = heliosBootloader.DownloadFirmware(firmwareImage, dllGeneration, displayedSerialNumber, DownloadFirmwareProgressCallback,
+						ref progressPct, ref progressStep, totalProgressSteps, numberOfHeliosProgressStates);
+				}
+				else
+				{
+					IFirmwareClass bootloader = CurrentDeviceInBLMode as IFirmwareClass;
+					if (bootloader == null)
+						throw new InstallFirmwareException(InstallFirmwareException.Failure.DeviceCannotBeProgrammed_USB_DeviceIsNotInBootloaderModeAsExpected);
+					flashed = bootloader.DownloadFirmware(firmwareImage, DownloadFirmwareProgressCallback, ref progressPct, ref progressStep, totalProgressSteps);
+				}
+			}
+			finally
+			{
+				USBDeviceMonitor.GetInstance().SilentMode(false);
+			}
+			if (!flashed)
+				throw new InstallFirmwareException(InstallFirmwareException.Failure.FirmwareProgrammingError_USB_FirmwareFlashUpgradeFailed);
+
+			// Erase the logs and the database parameters the old firmware left (ARM9)
+			if (!helios)
+			{
+				if (!EraseMemoryArea("error log", MemoryAreaType.Errorlog))
+					throw new InstallFirmwareException(InstallFirmwareException.Failure.FirmwareProgrammingError_USB_CantEraseLogsFromFlash);
+				if (!EraseMemoryArea("database", MemoryAreaType.Database))
+					throw new InstallFirmwareException(InstallFirmwareException.Failure.FirmwareProgrammingError_USB_CantEraseDatabaseParamsFromFlash);
+			}
+			// The downloads move progressStep on their own; the flash ends step 3 of 5
+			progressStep = 3;
+			progressPct = (uint)(progressStep * 100) / totalProgressSteps;
+
+			// Reboot into the new firmware
+			try
+			{
+				RebootDevice(RebootType.WAPLINK, progressPct, progressStep, totalProgressSteps, callBackProcedure);
+			}
+			catch (RebootDeviceException)
+			{
+				throw new InstallFirmwareException(InstallFirmwareException.Failure.FirmwareProgrammingError_USB_CantRebootDeviceAfterAllFlashEraseWriteSteps);
+			}
+			progressStep++;
+			progressPct = (uint)(progressStep * 100) / totalProgressSteps;
+
+			// Restore the captured data and the displayed serial number
+			if (capturedData != null)
+			{
+				try
+				{
+					RestoreDatabase(capturedData, progressPct, progressStep, totalProgressSteps, callBackProcedure);
+				}
+				catch (RestoreDataException)
+				{
+					throw new InstallFirmwareException(InstallFirmwareException.Failure.FirmwareRestoreError_USB_CouldntRestoreDataAfterFirmwareFlash);
+				}
+				if (displayedSerialNumber.Length > 0)
+				{
+					if (!SetDisplayedSerialNumber(displayedSerialNumber))
+						throw new InstallFirmwareException(InstallFirmwareException.Failure.FirmwareRestoreError_USB_CouldntRestoreDisplayedSerialNumberAfterFirmwareFlash);
+					try
+					{
+						RebootDevice(RebootType.WAPLINK);
+					}
+					catch (RebootDeviceException)
+					{
+						throw new InstallFirmwareException(InstallFirmwareException.Failure.FirmwareProgrammingError_USB_CantPerformOptionalRebootToMakeSureSerialNumberIsStored);
+					}
+				}
+			}
+
+			// Bluetooth firmware named in the ini file
+			if (!UpdateBluetoothFirmware())
+				throw new InstallFirmwareException(InstallFirmwareException.Failure.AuxiliaryFirmwareError);
+
+			progressStep = totalProgressSteps;
+			progressPct = 100;
+			if (callBackProcedure != null)
+				callBackProcedure(progressPct, "Firmware installed");
+		}
+
+		/// <summary>
 		/// Returns true when there is nothing to do: the device has no Bluetooth DFU, no Bluetooth
 		/// support, or is already on DFUVersion. Returns false only when an update is needed but no
 		/// DFU image is set.
@@ -1101,9 +1273,9 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device.Managers.USBDevices
 					// Extract database "folder" from package
 					Database.ExtractToTemporaryFolder(downloadPath);
 
-					// The archive path uses forward slashes. They are switched to backslashes for
+					// The archive path uses forward slashes. They are switched to the directory separator for
 					// the extracted folder on disk.
-					string downloadFolder = Path.Combine(Database.Database_ExtractFolder, downloadPath.Replace(@"/", @"\"));
+					string downloadFolder = Path.Combine(Database.Database_ExtractFolder, downloadPath.Replace('/', Path.DirectorySeparatorChar));
 					// The folder may be absent when the archive has no such version. Null is
 					// returned, not a path to a missing file.
 					if (!Directory.Exists(downloadFolder))
@@ -1159,7 +1331,7 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device.Managers.USBDevices
 								// Extract database "folder" from package
 								Database.ExtractToTemporaryFolder(downloadPath);
 
-								string downloadFolder = Path.Combine(Database.Database_ExtractFolder, downloadPath.Replace(@"/", @"\"));
+								string downloadFolder = Path.Combine(Database.Database_ExtractFolder, downloadPath.Replace('/', Path.DirectorySeparatorChar));
 								if (!Directory.Exists(downloadFolder))
 								{
 									return null;
@@ -1195,7 +1367,7 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device.Managers.USBDevices
 								// Extract database "folder" from package
 								Database.ExtractToTemporaryFolder(downloadPath);
 
-								string downloadFolder = Path.Combine(Database.Database_ExtractFolder, downloadPath.Replace(@"/", @"\"));
+								string downloadFolder = Path.Combine(Database.Database_ExtractFolder, downloadPath.Replace('/', Path.DirectorySeparatorChar));
 								if (!Directory.Exists(downloadFolder))
 								{
 									return null;
@@ -1236,7 +1408,7 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device.Managers.USBDevices
 								// Extract database "folder" from package
 								Database.ExtractToTemporaryFolder(downloadPath);
 
-								string downloadFolder = Path.Combine(Database.Database_ExtractFolder, downloadPath.Replace(@"/", @"\"));
+								string downloadFolder = Path.Combine(Database.Database_ExtractFolder, downloadPath.Replace('/', Path.DirectorySeparatorChar));
 								if (!Directory.Exists(downloadFolder))
 								{
 									return null;
@@ -1306,7 +1478,7 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device.Managers.USBDevices
 									// Extract database "folder" from package
 									Database.ExtractToTemporaryFolder(downloadPath);
 
-									string downloadFolder = Path.Combine(Database.Database_ExtractFolder, downloadPath.Replace(@"/", @"\"));
+									string downloadFolder = Path.Combine(Database.Database_ExtractFolder, downloadPath.Replace('/', Path.DirectorySeparatorChar));
 									if (!Directory.Exists(downloadFolder))
 									{
 										return null;
@@ -1355,7 +1527,7 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device.Managers.USBDevices
 					// Extract database "folder" from package
 					Database.ExtractToTemporaryFolder(downloadPath);
 
-					string downloadFolder = Path.Combine(Database.Database_ExtractFolder, downloadPath.Replace(@"/", @"\"));
+					string downloadFolder = Path.Combine(Database.Database_ExtractFolder, downloadPath.Replace('/', Path.DirectorySeparatorChar));
 					if (!Directory.Exists(downloadFolder))
 					{
 						return null;

@@ -1,15 +1,9 @@
-using Norlebex.TelviTro.Platform.App.Globals;
 using System;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types.Configuration;
 using Norlebex.TelviTro.Platform.Device.Interface;
 using Norlebex.TelviTro.Platform.Device.Interface.Classes;
-using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types.Device;
-using Norlebex.TelviTro.Platform.Device.Interface.Exceptions;
 using System.Windows;
-using Norlebex.TelviTro.Platform.App.Exceptions;
-using WACP.Interface;
-using WFU.Interface;
 
 namespace Norlebex.TelviTro.Platform.Tasks.Device.Managers.USBDevices
 {

@@ -7,7 +7,7 @@ using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Protocol;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WFU.Protocol;
 using Xunit;
 
-namespace Norlebex.TelviTro.Tests.Device
+namespace Norlebex.TelviTro.Tests.DeviceInterface
 {
     /// <summary>
     /// Rules of the device interface (009) that the device jobs rest on.

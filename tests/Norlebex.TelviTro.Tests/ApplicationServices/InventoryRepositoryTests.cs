@@ -1,0 +1,96 @@
+using System;
+using System.IO;
+using System.Linq;
+using Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.EquipmentInventory;
+using Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.EquipmentInventory.Repository;
+using NPOI.HSSF.UserModel;
+using Xunit;
+
+namespace Norlebex.TelviTro.Tests.ApplicationServices
+{
+    public class InventoryRepositoryTests : IDisposable
+    {
+        private readonly DirectoryInfo _folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")));
+
+        public void Dispose()
+        {
+            _folder.Delete(true);
+        }
+
+        private static InventoryRepository NewRepository()
+        {
+            return new InventoryRepository(new InventorySerializer(), new InventoryDeserializer());
+        }
+
+        [Theory]
+        [InlineData("inventory.xls")]
+        [InlineData("inventory.xlsx")]
+        public void SavedInventoryLoadsBackWithItsValues(string fileName)
+        {
+            var file = new FileInfo(Path.Combine(_folder.FullName, fileName));
+            var inventory = new Inventory();
+            var item = inventory.AddNew("Roger Pen", "1234AB", "Muster", "Max", "2.1.0");
+            item.PurchaseDate = new DateTime(2019, 3, 14, 10, 30, 0);
+            item.Notes = "spare";
+            inventory.AddEmpty();
+
+            var repository = NewRepository();
+            repository.SaveInventory(inventory, file);
+            repository.CloseInventory();
+            var loaded = NewRepository().LoadInventory(file);
+
+            Assert.Equal(2, loaded.Items.Count());
+            var first = loaded.Items.First();
+            Assert.Equal(new[] { "Roger Pen", "1234AB", "Muster", "Max", "2.1.0", "spare" },
+                new[] { first.DeviceType, first.SerialNumber, first.ClientName, first.ClientFirstName, first.FirmwareVersion, first.Notes });
+            Assert.Equal(new DateTime(2019, 3, 14), first.PurchaseDate);
+            Assert.Null(first.WarrantyDate);
+            Assert.True(File.Exists(file.FullName + ".bak"));
+        }
+
+        [Fact]
+        public void CustomColumnsSurviveLoadAndSave()
+        {
+            var file = new FileInfo(Path.Combine(_folder.FullName, "custom.xls"));
+            var titles = SheetProjection.RequiredColumnDisplayNames.Reverse().Concat(new[] { "Room" }).ToArray();
+            WriteSheet(file, titles, titles.Select(t => t == "Serial Number" ? "SN-7" : t == "Room" ? "B12" : "").ToArray());
+
+            var repository = NewRepository();
+            var loaded = repository.LoadInventory(file);
+            Assert.Equal("SN-7", loaded.Items.Single().SerialNumber);
+            Assert.Equal("B12", loaded.Items.Single().CustomColumns["Room"]);
+
+            repository.SaveInventory(loaded, file);
+            repository.CloseInventory();
+            var reloaded = NewRepository().LoadInventory(file);
+            Assert.Equal("B12", reloaded.Items.Single().CustomColumns["Room"]);
+            Assert.Equal(titles, reloaded.SheetDescriptor.ColumnDescriptors.Select(c => c.ColumnDisplayName));
+        }
+
+        [Fact]
+        public void FileWithoutTheStandardHeaderIsRejected()
+        {
+            var file = new FileInfo(Path.Combine(_folder.FullName, "other.xls"));
+            WriteSheet(file, new[] { "Name", "Serial" }, new[] { "a", "b" });
+
+            Assert.Throws<InventoryFileFormatException>(() => NewRepository().LoadInventory(file));
+        }
+
+        private static void WriteSheet(FileInfo file, string[] titles, string[] values)
+        {
+            var workbook = new HSSFWorkbook();
+            var sheet = workbook.CreateSheet("Sheet1");
+            var titleRow = sheet.CreateRow(0);
+            var valueRow = sheet.CreateRow(1);
+            for (var i = 0; i < titles.Length; i++)
+            {
+                titleRow.CreateCell(i).SetCellValue(titles[i]);
+                valueRow.CreateCell(i).SetCellValue(values[i]);
+            }
+            using (var stream = file.Create())
+            {
+                workbook.Write(stream);
+            }
+        }
+    }
+}
