@@ -1,9 +1,7 @@
 // Stand-in for a Helios USB accessory (by default the Titania Microphone of the firmware database): its
-// configuration items and firmware, its WAPLink application face, and the work the Helios helper does on it.
+// configuration items and firmware version, and its WAPLink application face.
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Text.RegularExpressions;
 using System.Threading;
 
 namespace Norlebex.TelviTro.DeviceStandIn
@@ -14,7 +12,7 @@ namespace Norlebex.TelviTro.DeviceStandIn
         private SimulatedHidDevice current;
 
         /// <summary>
-        /// A Titania Microphone (accessory type 1058, USB product 0x0220, bootloader 0x0F07), layout 1.
+        /// A Titania Microphone (accessory type 1058, USB product 0x0220, bootloader 0x0F07).
         /// </summary>
         public static HeliosAccessory TitaniaMicrophone(uint internalId, string serialNumber, string firmwareVersion, string clientName, string clientFirstName)
         {
@@ -36,7 +34,8 @@ namespace Norlebex.TelviTro.DeviceStandIn
             InternalId = internalId;
             SerialNumber = serialNumber;
             FirmwareVersion = firmwareVersion;
-            LayoutVersion = 1;
+            // Helios firmware reports no layout version: the program reads their items with layout 0
+            LayoutVersion = 0;
             CommonLayoutVersion = 1;
         }
 
@@ -63,7 +62,7 @@ namespace Norlebex.TelviTro.DeviceStandIn
 
         public void Plug()
         {
-            Start(false);
+            Start();
         }
 
         public void Unplug()
@@ -76,17 +75,20 @@ namespace Norlebex.TelviTro.DeviceStandIn
             }
         }
 
+        /// <summary>
+        /// The Helios bootloader face is not simulated: the accessory restarts its application.
+        /// </summary>
         public void Reboot(bool toBootloader)
         {
             Unplug();
             ThreadPool.QueueUserWorkItem(state =>
             {
                 Thread.Sleep(300);
-                Start(toBootloader);
+                Start();
             });
         }
 
-        private void Start(bool bootloader)
+        private void Start()
         {
             current = new WapLinkInterface(this, ProductId, Product, 2);
             SimulatedHidBus.Plug(current);

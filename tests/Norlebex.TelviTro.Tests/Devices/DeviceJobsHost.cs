@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using Norlebex.General.IoC;
+using Norlebex.TelviTro.DeviceStandIn;
+using Norlebex.TelviTro.Platform.Tasks;
+using Norlebex.TelviTro.Platform.Tasks.Device;
+using Xunit;
+using TasksContainerRegistration = Norlebex.TelviTro.DMFirmwareUpgradeApp.Launcher.Connectors.Platform.Tasks.ContainerRegistration;
+
+namespace Norlebex.TelviTro.Tests.Devices
+{
+    /// <summary>
+    /// The real device services as the launcher composes them (010's configurator through the 001
+    /// connector, EmulateDeviceServices false in App.config), over the simulated HID bus that
+    /// App.config names. Every test starts with an empty bus.
+    /// </summary>
+    [CollectionDefinition("Devices", DisableParallelization = true)]
+    public class DevicesCollection
+    {
+    }
+
+    internal sealed class DeviceJobsHost : IDisposable
+    {
+        private static readonly TimeSpan DetectionTime = TimeSpan.FromSeconds(15);
+
+        public DeviceJobsHost()
+        {
+            IDependencyInjectionContainer container = DependencyInjectionContainerFactory.CreateDependencyInjectionContainer();
+            new ContainerConfigurator().Configure(new TasksContainerRegistration(container));
+            Accessor = container.Resolve<IDeviceAccessorService>();
+            Firmware = container.Resolve<IDeviceFirmwareService>();
+            SimulatedHidBus.UnplugAll();
+            // the monitor notices the empty bus as it would an unplugged device
+            WaitFor(() => Accessor.DetectUsbDevice(true).Count == 0);
+        }
+
+        public IDeviceAccessorService Accessor { get; private set; }
+
+        public IDeviceFirmwareService Firmware { get; private set; }
+
+        /// <summary>
+        /// Detection as the detect stages run it: polled until the expected number of devices is
+        /// seen; the devices ordered by internal id.
+        /// </summary>
+        public IList<IDevice> DetectUsbDevices(int expected, bool updateFirmware = true)
+        {
+            IList<IDevice> devices = null;
+            WaitFor(() => (devices = Accessor.DetectUsbDevice(updateFirmware)).Count == expected);
+            return devices.OrderBy(d => d.Id).ToList();
+        }
+
+        public static void WaitFor(Func<bool> condition)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                Assert.True(watch.Elapsed < DetectionTime, "The device stand-in did not reach the expected state in time.");
+                Thread.Sleep(100);
+            }
+        }
+
+        public void Dispose()
+        {
+            SimulatedHidBus.UnplugAll();
+        }
+    }
+}
