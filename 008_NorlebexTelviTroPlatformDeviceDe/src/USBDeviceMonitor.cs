@@ -271,7 +271,12 @@ namespace Norlebex.TelviTro.Platform.Device.Devices
             rebooting = true;
             try
             {
-                if (!rebootDevice.RebootInMode(rebootMode))
+                // A Helios application only reboots normally over WAPLink: the Helios helper, which
+                // talks to the device itself, brings it into its bootloader.
+                bool ordered = toBootloader && device is HeliosDevice
+                    ? new HeliosEngine(2).rebootInBootloader() == HeliosEngineReturnCode.HE_OK
+                    : rebootDevice.RebootInMode(rebootMode);
+                if (!ordered)
                 {
                     lastError.AppendFormat(CultureInfo.InvariantCulture, "Device {0} refused the reboot in mode {1}.", device, rebootMode);
                     return false;

@@ -23,8 +23,9 @@ namespace Norlebex.TelviTro.Platform.Tasks
             else
             {
                 // Only an entry assembly whose full name starts with this prefix gets the Calais
-                // emulator, whose view model is registered alongside its services.
-                if (Assembly.GetEntryAssembly().FullName.StartsWith("TV Connector Upgrader"))
+                // emulator, whose view model is registered alongside its services. A host without
+                // an entry assembly (GetEntryAssembly null) gets the plain emulation.
+                if (Assembly.GetEntryAssembly()?.FullName.StartsWith("TV Connector Upgrader") == true)
                 {
                         containerRegistration.RegisterSingleton<Device.Emulation.Calais.CalaisEmulatorViewModel,Device.Emulation.Calais.CalaisEmulatorViewModel>();
                         containerRegistration.RegisterSingleton<IDeviceAccessorService, Device.Emulation.Calais.DeviceAccessorService>();

@@ -1,5 +1,6 @@
 // Stand-in for an ARM9/WAPLink USB accessory (by default the Audio Dongle of the firmware database): its
-// flash, configuration items, and its two USB faces, the WAPLink application and the ARM9 bootloader.
+// flash, configuration items, error log, Bluetooth chip, and its two USB faces, the WAPLink application and the
+// ARM9 bootloader.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,6 +9,8 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Norlebex.TelviTro.Platform.Device.Interface;
+using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Types;
+using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types.Channels;
 using ProtoBuf;
 
 namespace Norlebex.TelviTro.DeviceStandIn
@@ -21,6 +24,15 @@ namespace Norlebex.TelviTro.DeviceStandIn
         internal const uint DatabaseStart = 0x07C0000;
         internal const uint DatabaseEnd = 0x07DFFFF;
         internal const uint ProtectedDataStart = 0x07E0000;
+        internal const uint ErrorLogStart = 0x0750000;
+        internal const uint ErrorLogEnd = 0x075FFFF;
+        internal const uint ErrorLogRecordSize = 32;
+
+        /// <summary>
+        /// Protected data of the Dynamic SoundField Link bootloader: a magic word, then the internal id.
+        /// </summary>
+        internal const uint DynSLProtectedDataStart = 0x0BE00;
+        internal const uint DynSLProtectedDataMagic = 0x4C534E44;
 
         #endregion
 
@@ -46,6 +58,35 @@ namespace Norlebex.TelviTro.DeviceStandIn
             accessory.SetItem(4, clientFirstName, true);
             accessory.SetItem(2048, "Audio Dongle", false);
             accessory.WriteFlash(ProgramStart, Encoding.ASCII.GetBytes("AudioDongleSc application " + firmwareVersion + "\n"));
+            return accessory;
+        }
+
+        /// <summary>
+        /// A Dynamic SoundField Link (accessory type 0x1025, USB product 0x0107, bootloader 0x0F06, layout 1)
+        /// with a Bluetooth chip; without a firmware version its flash holds no application image.
+        /// </summary>
+        public static Arm9Accessory DynamicSoundFieldLink(uint internalId, string serialNumber, string firmwareVersion, string bluetoothVersion)
+        {
+            Arm9Accessory accessory = new Arm9Accessory(0x1025, 0x0107, 0x0F06, "Dynamic SoundField Link", internalId, serialNumber, 1, 1);
+            accessory.Bluetooth = new BluetoothChip(bluetoothVersion);
+            accessory.SetItem(1, serialNumber, true);
+            accessory.SetItem(2, (ushort)0x0100, false);
+            accessory.SetItem(3, "F" + serialNumber, false);
+            accessory.SetItem(4, (byte)2, false);
+            accessory.SetItem(5, (byte)1, false);
+            accessory.SetItem(6, (byte)5, false);
+            for (ushort index = 16; index < 16 + 33; index++)
+            {
+                accessory.SetItem(index, new Channel(), false);
+            }
+            if (firmwareVersion != null)
+            {
+                accessory.WriteFlash(ProgramStart, Encoding.ASCII.GetBytes("DynSLSc application " + firmwareVersion + "\n"));
+            }
+            byte[] protectedData = new byte[DynSLProtectedData.RecordSize];
+            BitConverter.GetBytes(DynSLProtectedDataMagic).CopyTo(protectedData, 0);
+            BitConverter.GetBytes(internalId).CopyTo(protectedData, 4);
+            accessory.WriteFlash(DynSLProtectedDataStart, protectedData);
             return accessory;
         }
 
@@ -95,6 +136,11 @@ namespace Norlebex.TelviTro.DeviceStandIn
                     : null;
             }
         }
+
+        /// <summary>
+        /// The Bluetooth chip, null on accessories without one.
+        /// </summary>
+        public BluetoothChip Bluetooth { get; private set; }
 
         public bool InBootloader
         {
@@ -192,6 +238,26 @@ namespace Norlebex.TelviTro.DeviceStandIn
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// What the firmware does on an error: the next free record of the error log takes seven
+        /// words of error data and their CRC.
+        /// </summary>
+        public void LogError(params uint[] errorData)
+        {
+            byte[] record = new byte[ErrorLogRecordSize];
+            for (int i = 0; i < 7; i++)
+            {
+                BitConverter.GetBytes(i < errorData.Length ? errorData[i] : 0u).CopyTo(record, i * 4);
+            }
+            BitConverter.GetBytes(Crc.Calculate(record, 0, 28)).CopyTo(record, 28);
+            uint address = ErrorLogStart;
+            while (BitConverter.ToUInt32(ReadFlash(address, 4), 0) != uint.MaxValue && address < ErrorLogEnd)
+            {
+                address += ErrorLogRecordSize;
+            }
+            WriteFlash(address, record);
         }
 
         #endregion

@@ -1,9 +1,11 @@
 // Stand-in for the ARM9 bootloader of an accessory (protocol version 4): version, memory read, erase,
-// write buffer reset/fill/commit, checksum, messages and reboot, on the accessory's flash.
+// write buffer reset/fill/commit, checksum, messages and reboot, on the accessory's flash; the DynSL device type
+// query and the commands for the accessory's Bluetooth chip.
 using System;
 using System.Collections.Generic;
 using Norlebex.TelviTro.Platform.Device.Interface;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Protocol;
+using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Types.Bluetooth;
 
 namespace Norlebex.TelviTro.DeviceStandIn
 {
@@ -13,6 +15,8 @@ namespace Norlebex.TelviTro.DeviceStandIn
         private const uint WriteBufferSize = 256;
         private const byte Ok = 0x00;
         private const byte Error = 0x01;
+        private const byte GetDeviceTypeCommand = 19;
+        private const byte GetDeviceTypeConfirm = 20;
 
         private readonly Arm9Accessory accessory;
         private readonly List<byte> writeBuffer = new List<byte>();
@@ -32,6 +36,15 @@ namespace Norlebex.TelviTro.DeviceStandIn
         protected internal override void Receive(byte[] report)
         {
             BootloaderFrame frame = new BootloaderFrame(report);
+            if (frame.IsValid && frame.Type == ProtocolType.Escort && (byte)frame.Command == GetDeviceTypeCommand)
+            {
+                // device type 0 is the variant with Bluetooth
+                BootloaderFrame cfm = NewAnswer(d => new BootloaderFrame(d), (DownloadCommand)GetDeviceTypeConfirm, Ok);
+                cfm.Type = ProtocolType.Escort;
+                cfm.SetUInt32(4, accessory.Bluetooth != null ? 0u : 1u);
+                Answer(cfm.GetReportData());
+                return;
+            }
             if (!frame.IsValid || frame.Type != ProtocolType.Download)
             {
                 return;
@@ -121,6 +134,22 @@ namespace Norlebex.TelviTro.DeviceStandIn
                         Answer(cfm.GetReportData());
                     }
                     break;
+                case DownloadCommand.BluetoothReq:
+                    {
+                        BluetoothReq req = Decode(new BluetoothReq(Codec), report, p => p.GetReportData());
+                        // the message follows the request header
+                        int start = (int)BluetoothReq.HeaderLength + 1;
+                        byte[] message = new byte[report.Length - start];
+                        Array.Copy(report, start, message, 0, message.Length);
+                        byte[] answer = accessory.Bluetooth != null ? accessory.Bluetooth.Command(req.CommandType, message) : null;
+                        if (answer != null)
+                        {
+                            BluetoothCfm cfm = NewAnswer(d => new BluetoothCfm(d), DownloadCommand.BluetoothCfm, Ok);
+                            Array.Copy(answer, 0, cfm.GetReportData(), BluetoothCfm.MessageOffset, answer.Length);
+                            Answer(cfm.GetReportData());
+                        }
+                    }
+                    break;
                 case DownloadCommand.RebootReq:
                     accessory.Reboot(false);
                     break;
@@ -165,6 +194,11 @@ namespace Norlebex.TelviTro.DeviceStandIn
             public uint UInt32(int offset)
             {
                 return GetInt32U(offset);
+            }
+
+            public void SetUInt32(int offset, uint value)
+            {
+                SetInt32U(offset, value);
             }
 
             public string Text(int offset)

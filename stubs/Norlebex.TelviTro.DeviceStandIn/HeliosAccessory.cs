@@ -1,13 +1,21 @@
 // Stand-in for a Helios USB accessory (by default the Titania Microphone of the firmware database): its
-// configuration items and firmware version, and its WAPLink application face.
+// configuration items and firmware version, its WAPLink application face and its Helios bootloader face.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 
 namespace Norlebex.TelviTro.DeviceStandIn
 {
     public class HeliosAccessory : IWapLinkAccessory
     {
+        /// <summary>
+        /// The Helios accessories plugged in, for the Helios helper, which finds its device itself.
+        /// </summary>
+        private static readonly List<HeliosAccessory> plugged = new List<HeliosAccessory>();
+
         private readonly IDictionary<ushort, byte[]> items = new Dictionary<ushort, byte[]>();
         private SimulatedHidDevice current;
 
@@ -51,6 +59,11 @@ namespace Norlebex.TelviTro.DeviceStandIn
         public byte CommonLayoutVersion { get; private set; }
         public Version FirmwareVersion { get; private set; }
 
+        public bool InBootloader
+        {
+            get { return current is HeliosBootloaderInterface; }
+        }
+
         public IDictionary<ushort, byte[]> Items
         {
             get { return items; }
@@ -62,7 +75,13 @@ namespace Norlebex.TelviTro.DeviceStandIn
 
         public void Plug()
         {
-            Start();
+            HeliosHelperLink.Register();
+            lock (plugged)
+            {
+                plugged.RemoveAll(a => a.current == null || !SimulatedHidBus.IsPlugged(a.current));
+                plugged.Add(this);
+            }
+            Start(false);
         }
 
         public void Unplug()
@@ -76,7 +95,7 @@ namespace Norlebex.TelviTro.DeviceStandIn
         }
 
         /// <summary>
-        /// The Helios bootloader face is not simulated: the accessory restarts its application.
+        /// Leaves the bus and comes back a moment later in the mode asked for, as a new USB device.
         /// </summary>
         public void Reboot(bool toBootloader)
         {
@@ -84,17 +103,51 @@ namespace Norlebex.TelviTro.DeviceStandIn
             ThreadPool.QueueUserWorkItem(state =>
             {
                 Thread.Sleep(300);
-                Start();
+                Start(toBootloader);
             });
         }
 
-        private void Start()
+        private void Start(bool bootloader)
         {
-            current = new WapLinkInterface(this, ProductId, Product, 2);
+            current = bootloader
+                ? (SimulatedHidDevice)new HeliosBootloaderInterface(this, BootloaderProductId)
+                : new WapLinkInterface(this, ProductId, Product, 2);
             SimulatedHidBus.Plug(current);
         }
 
+        /// <summary>
+        /// The first plugged Helios accessory in the mode asked for, or null.
+        /// </summary>
+        internal static HeliosAccessory Find(bool inBootloader)
+        {
+            lock (plugged)
+            {
+                return plugged.FirstOrDefault(a => a.current != null && SimulatedHidBus.IsPlugged(a.current) && a.InBootloader == inBootloader);
+            }
+        }
+
         #endregion
+
+        /// <summary>
+        /// Takes a .helios image through the bootloader: the accessory then runs the firmware version
+        /// the image names. progress gets (state, step, steps) for each of the helper's update steps.
+        /// </summary>
+        internal bool Upload(string imagePath, Action<uint, uint, uint> progress)
+        {
+            Match match = Regex.Match(File.ReadAllText(imagePath), @"firmware (\d+\.\d+\.\d+)");
+            if (!InBootloader || !match.Success)
+            {
+                return false;
+            }
+            // erasing, writing, verifying: two steps each
+            for (uint state = 1; state <= 3; state++)
+            {
+                progress(state, 1, 2);
+                progress(state, 2, 2);
+            }
+            FirmwareVersion = Version.Parse(match.Groups[1].Value);
+            return true;
+        }
 
         private void SetItem(ushort index, object value)
         {

@@ -79,6 +79,15 @@ namespace Norlebex.TelviTro.DeviceStandIn
             }
         }
 
+        public static bool IsPlugged(SimulatedHidDevice device)
+        {
+            lock (sync)
+            {
+                SimulatedHidDevice present;
+                return devices.TryGetValue(device.Path, out present) && present == device;
+            }
+        }
+
         public static void UnplugAll()
         {
             lock (sync)

@@ -19,8 +19,7 @@ namespace Norlebex.TelviTro.DeviceStandIn
         public const ushort DefaultReportLength = 65;
 
         private static int nextPathNumber;
-        private static readonly object codecSync = new object();
-        private static HidDevice codec;
+        private static readonly IDictionary<ushort, HidDevice> codecs = new Dictionary<ushort, HidDevice>();
 
         private readonly Queue<byte[]> input = new Queue<byte[]>();
 
@@ -43,7 +42,7 @@ namespace Norlebex.TelviTro.DeviceStandIn
         public string Manufacturer { get; private set; }
         public string Product { get; private set; }
         public string SerialNumber { get; private set; }
-        public ushort ReportLength { get; private set; }
+        public ushort ReportLength { get; protected set; }
 
         /// <summary>
         /// False for interfaces that can be opened by path but are not enumerated.
@@ -56,18 +55,25 @@ namespace Norlebex.TelviTro.DeviceStandIn
         /// </summary>
         protected static HidDevice Codec
         {
-            get
+            get { return CodecOf(DefaultReportLength); }
+        }
+
+        /// <summary>
+        /// The same for interfaces with longer reports.
+        /// </summary>
+        protected static HidDevice CodecOf(ushort reportLength)
+        {
+            lock (codecs)
             {
-                lock (codecSync)
+                HidDevice codec;
+                if (!codecs.TryGetValue(reportLength, out codec))
                 {
-                    if (codec == null)
-                    {
-                        CodecInterface hidden = new CodecInterface();
-                        SimulatedHidBus.Plug(hidden);
-                        codec = new HidDevice(hidden.Path, hidden.Product);
-                    }
-                    return codec;
+                    CodecInterface hidden = new CodecInterface(reportLength);
+                    SimulatedHidBus.Plug(hidden);
+                    codec = new HidDevice(hidden.Path, hidden.Product);
+                    codecs[reportLength] = codec;
                 }
+                return codec;
             }
         }
 
@@ -129,10 +135,11 @@ namespace Norlebex.TelviTro.DeviceStandIn
 
         private class CodecInterface : SimulatedHidDevice
         {
-            public CodecInterface()
+            public CodecInterface(ushort reportLength)
                 : base(0xFFFF, "codec", string.Empty)
             {
                 Listed = false;
+                ReportLength = reportLength;
             }
 
             protected internal override void Receive(byte[] report)

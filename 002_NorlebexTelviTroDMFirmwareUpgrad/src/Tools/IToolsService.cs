@@ -1,5 +1,4 @@
-using System.Windows.Documents;
-using Norlebex.General.Presentation.Commands;
+using System.Windows.Input;
 
 namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Tools
 {
@@ -8,7 +7,7 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Tools
     /// </summary>
     public interface IToolsService
     {
-        ICommand<FlowDocument> CopyDocumentToClipboardCommand { get; }
-        ICommand<FlowDocument> PrintDocumentCommand { get; }
+        ICommand CopyDocumentToClipboardCommand { get; }
+        ICommand PrintDocumentCommand { get; }
     }
 }

@@ -32,12 +32,12 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Tools
 
 		#region IToolsService Members
 
-		public ICommand<FlowDocument> CopyDocumentToClipboardCommand
+		public System.Windows.Input.ICommand CopyDocumentToClipboardCommand
 		{
 			get { return m_CopyDocumentToClipboardCommand; }
 		}
 
-		public ICommand<FlowDocument> PrintDocumentCommand
+		public System.Windows.Input.ICommand PrintDocumentCommand
 		{
 			get { return m_PrintDocumentCommand; }
 		}

@@ -81,7 +81,8 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP {
     BinauralTestbox = 0x15,
     RcFw = 0x16,
     DmTools = 0x17,
-    TellUser = 0x18,
+    // The DM tools name their creator category TellUser
+    TellUser = DmTools,
   }
 
 }

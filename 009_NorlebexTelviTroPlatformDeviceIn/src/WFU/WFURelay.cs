@@ -165,8 +165,8 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WFU
         }
 
         /// <summary>
-        /// Sends one frame and returns the first reply whose command matches waitedConfirmation, or
-        /// null. For ExecuteReq no reply is looked for and null is always returned, because the
+        /// Sends one frame and returns the first reply that confirms the request named by
+        /// waitedConfirmation (its command code plus one), or null. For ExecuteReq no reply is looked for and null is always returned, because the
         /// receiver jumps to the new firmware.
         /// </summary>
         private Byte[] Relay(Byte[] frame, ControlCommand waitedConfirmation)
@@ -182,7 +182,7 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WFU
                 foreach (Byte[] receivedFrame in recv)
                 {
                     GenericCommandCfm cfm = new GenericCommandCfm(receivedFrame);
-                    if (cfm.Command == waitedConfirmation) { return receivedFrame; }
+                    if (cfm.Command == waitedConfirmation + 1) { return receivedFrame; }
                 }
             }
 

@@ -10,7 +10,8 @@ namespace Norlebex.TelviTro.Tests.ApplicationServices
 {
     /// <summary>
     /// One connected USB device with firmware 1.0.0 that offers 2.0.0 (up) and 0.9.0 (down);
-    /// records the firmware installed and the strategy flags asked for.
+    /// records the firmware installed and the strategy flags asked for. Its battery can run low,
+    /// which the real device services never report.
     /// </summary>
     internal class FakeDeviceServices : IDeviceAccessorService, IDeviceFirmwareService, IDevice
     {
@@ -18,6 +19,7 @@ namespace Norlebex.TelviTro.Tests.ApplicationServices
         public readonly Firmware Compatible = new Firmware(1, new FirmwareVersion(0, 9, 0));
         public readonly List<string> Calls = new List<string>();
         public bool NotHandled;
+        public byte Battery = 80;
 
         public IList<IDevice> DetectUsbDevice(bool updateFirmware) { return new List<IDevice> { this }; }
         public DeviceData ReadDataFromUsbDevice(IDevice device) { throw new NotSupportedException(); }
@@ -45,7 +47,7 @@ namespace Norlebex.TelviTro.Tests.ApplicationServices
         public string ProductName { get { return "Roger Pen"; } }
         public string DisplayedSerialNumber { get { return "1234AB"; } }
         public FirmwareVersion FirmwareVersion { get { return new FirmwareVersion(1, 0, 0); } }
-        public byte BatteryStatus { get { return 80; } }
+        public byte BatteryStatus { get { return Battery; } }
         public bool isWireless { get { return false; } }
         public IDevice RelayDM { get { return null; } }
         public bool isDeviceInBootloaderMode { get { return false; } }

@@ -60,6 +60,27 @@ namespace Norlebex.TelviTro.Tests.Devices
         }
 
         [Fact]
+        public void InstallsAValidHeliosFirmwareThroughTheHeliosHelper()
+        {
+            using (DeviceJobsHost host = new DeviceJobsHost())
+            {
+                HeliosAccessory.TitaniaMicrophone(0x2002, "TM5678", "1.2.0", "Rossi", "Mario").Plug();
+                IDevice device = host.DetectUsbDevices(1).Single();
+
+                IList<Firmware> firmwares = host.Firmware.GetValidFirmwares(device);
+                Firmware firmware = firmwares.Single(f => f.Version.ToString() == "1.3.0");
+                List<uint> progress = new List<uint>();
+                host.Firmware.InstallFirmware(device, firmware, (percent, message) => progress.Add(percent));
+
+                IDevice upgraded = host.DetectUsbDevices(1, false).Single();
+                Assert.Equal(new[] { "1.2.0", "1.3.0" }, firmwares.Select(f => f.Version.ToString()));
+                Assert.Equal("1.3.0", upgraded.FirmwareVersion.ToString());
+                Assert.Equal("Rossi", host.Accessor.ReadDataFromUsbDevice(upgraded).ClientName);
+                Assert.Equal(100u, progress.Last());
+            }
+        }
+
+        [Fact]
         public void RefusesAFirmwareTheDatabaseDoesNotHold()
         {
             using (DeviceJobsHost host = new DeviceJobsHost())

@@ -1,13 +1,12 @@
 using System;
 using System.Configuration;
 using System.IO;
-using System.Reflection;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
+using System.Windows.Input;
 using System.Windows.Threading;
 using Norlebex.General.Core;
 using Norlebex.General.Core.Logging;
 using Norlebex.General.IoC;
+using IDependencyInjectionContainer = Norlebex.General.IoC.IDependencyInjectionContainer;
 using Norlebex.General.Logging;
 using Norlebex.General.Logging.Infrastructure;
 using Norlebex.General.Presentation;
@@ -31,13 +30,15 @@ using Norlebex.TelviTro.DMFirmwareUpgradeApp.UserInterface;
 using Norlebex.TelviTro.DMFirmwareUpgradeApp.UserInterface.Views;
 using Norlebex.TelviTro.DMFirmwareUpgradeApp.UserInterface.Views.About;
 using Norlebex.TelviTro.DMFirmwareUpgradeApp.UserInterface.Views.Compatibility;
-using Norlebex.TelviTro.DMFirmwareUpgradeApp.UserInterface.Views.EquipmentInventory;
 using Norlebex.TelviTro.DMFirmwareUpgradeApp.UserInterface.Views.Help;
 using Norlebex.TelviTro.DMFirmwareUpgradeApp.UserInterface.Views.MainMenu;
 using Norlebex.TelviTro.DMFirmwareUpgradeApp.UserInterface.Views.Overview;
 using Norlebex.TelviTro.DMFirmwareUpgradeApp.UserInterface.Views.ReadData;
 using Norlebex.TelviTro.DMFirmwareUpgradeApp.UserInterface.Views.Upgrade;
+using Norlebex.TelviTro.DeviceStandIn;
 using Norlebex.TelviTro.Platform.Tasks;
+using Norlebex.TelviTro.Platform.Tasks.Device;
+using Norlebex.TelviTro.Tests.Devices;
 using Xunit;
 using Connectors = Norlebex.TelviTro.DMFirmwareUpgradeApp.Launcher.Connectors;
 using ApplicationServicesRegistration = Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Infrastructure.IContainerRegistration;
@@ -56,8 +57,8 @@ namespace Norlebex.TelviTro.Tests.Jobs
     /// <summary>
     /// The container as Bootstrapper.ConfigureContainer builds it, without what needs WPF: the 004
     /// window services and 006's region manager, views, controllers and tools service. The
-    /// controllers are the scripted <see cref="User"/>; the WPF-bound tools service and inventory
-    /// view model are interface proxies answering defaults.
+    /// controllers are the scripted <see cref="User"/>; the main screen goes without the (WPF)
+    /// inventory tab.
     /// </summary>
     internal sealed class JobsHost : IDisposable
     {
@@ -93,7 +94,7 @@ namespace Norlebex.TelviTro.Tests.Jobs
             section.EmulateDeviceServices = emulateDeviceServices;
             try
             {
-                new ContainerConfigurator().Configure(new Connectors.Platform.Tasks.ContainerRegistration(Container));
+                new Platform.Tasks.ContainerConfigurator().Configure(new Connectors.Platform.Tasks.ContainerRegistration(Container));
             }
             finally
             {
@@ -116,11 +117,10 @@ namespace Norlebex.TelviTro.Tests.Jobs
             ui.RegisterType<IReadDataViewModel, ReadDataViewModel>();
             ui.RegisterType<IUpgradeViewModel, UpgradeViewModel>();
             ui.RegisterSingleton<IApplicationEventBus, ApplicationEventBus>();
-            ui.RegisterSingleton<IMainScreenStructurer, MainScreenStructurer>();
 
             // What cannot run here
-            Container.RegisterSingletonInstance<IToolsService>(WpfBound<IToolsService>());
-            Container.RegisterSingletonInstance<IEquipmentInventoryViewModel>(WpfBound<IEquipmentInventoryViewModel>());
+            Container.RegisterSingleton<IMainScreenStructurer, MainScreenWithoutInventory>();
+            Container.RegisterSingletonInstance<IToolsService>(new ToolsWithoutWpf());
             Container.RegisterSingletonInstance<IReadDataFromUsbDeviceWorkflowController>(User);
             Container.RegisterSingletonInstance<IReadDataFromDmDeviceWorkflowController>(User);
             Container.RegisterSingletonInstance<IUpgradeUsbDeviceWorkflowController>(User);
@@ -143,6 +143,27 @@ namespace Norlebex.TelviTro.Tests.Jobs
 
         public User User { get; } = new User();
 
+        /// <summary>
+        /// As a button does: only an enabled command runs.
+        /// </summary>
+        public static void Press(ICommand command)
+        {
+            Assert.True(command.CanExecute(null));
+            command.Execute(null);
+        }
+
+        /// <summary>
+        /// Connects USB accessories (their Plug) to the simulated bus, emptied first, and waits until
+        /// the device monitor lists them all.
+        /// </summary>
+        public void Plug(params Action[] plugs)
+        {
+            SimulatedHidBus.UnplugAll();
+            DeviceJobsHost.WaitFor(() => Resolve<IDeviceAccessorService>().DetectUsbDevice(true).Count == 0);
+            foreach (var plug in plugs) plug();
+            DeviceJobsHost.WaitFor(() => Resolve<IDeviceAccessorService>().DetectUsbDevice(true).Count == plugs.Length);
+        }
+
         public T Resolve<T>()
         {
             return Container.Resolve<T>();
@@ -152,28 +173,40 @@ namespace Norlebex.TelviTro.Tests.Jobs
         {
             Container.Dispose();
             _logFacilitiesManager.Dispose();
-        }
-
-        private static T WpfBound<T>()
-        {
-            return (T)new WpfBoundProxy(typeof(T)).GetTransparentProxy();
+            SimulatedHidBus.UnplugAll();
         }
 
         /// <summary>
-        /// Answers every call with its return type's default: nothing here shows it or calls it.
+        /// Nothing here prints or copies (WPF).
         /// </summary>
-        private sealed class WpfBoundProxy : RealProxy
+        private sealed class ToolsWithoutWpf : IToolsService
         {
-            public WpfBoundProxy(Type type) : base(type)
+            public ICommand CopyDocumentToClipboardCommand => null;
+
+            public ICommand PrintDocumentCommand => null;
+        }
+
+        /// <summary>
+        /// MainScreenStructurer's screens without the equipment inventory tab, whose view model is WPF.
+        /// </summary>
+        private sealed class MainScreenWithoutInventory : IMainScreenStructurer
+        {
+            private readonly MainContentViewModel _content;
+
+            public MainScreenWithoutInventory(ICompatibilityViewModel compatibilityVm, IReadDataViewModel readDataVm,
+                IOverviewViewModel overviewVm, IUpgradeViewModel upgradeVm, IHelpViewModel helpVm)
             {
+                _content = new MainContentViewModel(new IMainScreenViewModel[0],
+                    new IMainScreenViewModel[] { compatibilityVm, readDataVm, overviewVm, upgradeVm }, new IMainScreenViewModel[] { helpVm });
+                HelpVm = helpVm;
+                OverviewVm = overviewVm;
             }
 
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                var type = ((MethodInfo)call.MethodBase).ReturnType;
-                return new ReturnMessage(type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null, null, 0, call.LogicalCallContext, call);
-            }
+            public MainContentViewModel GetMainContentViewModel() => _content;
+
+            public IMainScreenViewModel HelpVm { get; }
+
+            public IMainScreenViewModel OverviewVm { get; }
         }
 
         private sealed class WithoutToolsService : ApplicationServicesRegistration

@@ -58,7 +58,7 @@ namespace Norlebex.TelviTro.Tests.Jobs
                 var fileMenu = host.Resolve<IFileMenuViewModel>();
                 var helpMenu = host.Resolve<IHelpMenuViewModel>();
                 Assert.IsType<HelpViewModel>(content.ActiveTab.ViewModel);
-                Assert.Equal(new[] { "Compatibility", "Read Data", "Overview", "Upgrades" }, content.FirmwareTabs.Select(t => t.TabName));
+                Assert.Equal(new[] { "Compatibility", "Read Data", "Overview", "Upgrade" }, content.FirmwareTabs.Select(t => t.TabName));
                 Assert.Same(host.Resolve<IReadDataService>().InitiateReadDataFromUsbDeviceWorkflowCommand, fileMenu.ReadDataFromUsbDeviceCommand);
 
                 fileMenu.ShowCompatibilityGuideCommand.Execute(null);

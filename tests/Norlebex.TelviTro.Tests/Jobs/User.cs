@@ -32,6 +32,7 @@ namespace Norlebex.TelviTro.Tests.Jobs
         private int _stageEntries;
 
         public readonly List<string> Seen = new List<string>();
+        public object Wizard;
         public Func<IReadDataWizard, ICommand> ReadData = w => w.ContinueCommand;
         public Func<IUpgradeWizard, ICommand> Upgrade = w => w.ContinueCommand;
         public Func<ICompatibilityWizard, ICommand> Compatibility = w => w.ContinueCommand;
@@ -64,6 +65,7 @@ namespace Norlebex.TelviTro.Tests.Jobs
         private IDisposable Show<TWizard, TStage>(TWizard wizard, Func<TWizard, ICommand> answer) where TWizard : IEngineBasedWizard<TStage>
         {
             Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
+            Wizard = wizard;
             wizard.PropertyChanged += (sender, e) =>
             {
                 if (e.PropertyName != "CurrentStage") return;

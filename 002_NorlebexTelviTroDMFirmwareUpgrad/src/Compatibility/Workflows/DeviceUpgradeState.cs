@@ -10,12 +10,12 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Compatibili
 		Running,
 		Waiting,
 		Uptodate,
-		Detected,
 		Ignored,
 		Incompatible = NotCompatible,
 		Updated = Upgraded,
 		Updating = Running,
 		Updatable = Waiting,
+		Detected = Waiting,
 		UnNecessaryUpgrade = Uptodate
 	}
 }

@@ -55,9 +55,9 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.UserInterface.Views.FmSuccesswa
             // is registered there.
             dialogWindow.Content = _container.Resolve<CheckFmSuccesswareView>();
 
-            // Any result other than Cancel, including one not set by a button, falls through to
-            // the final return.
-            if (dialogWindow.ShowDialog() == DialogWindowResult.Cancel)
+            // Only Cancel falls through to the final return and ends the check; OK (the user closed
+            // FM Successware) checks again.
+            if (dialogWindow.ShowDialog() != DialogWindowResult.Cancel)
             {
                 return FmSuccesswareResult.EcrSignedSuccessfully;
             }

@@ -117,7 +117,6 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Classes
         HID = 0x102A,
         Ida7X0 = 0x102B,
         Ida9X0 = 0x102C,
-        Inspiro = 0x102D,
         IWA_FM_USBRC = 0x102E,
         IWA_USBRC = 0x102F,
         IXO_DSP = 0x1030,
@@ -194,6 +193,8 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Classes
         CASABLANCA = CasablancaCharger,
         HELIOS_BOOTLOADER = BootloaderHelios,
         ROGER_MACHU_PICCHU = MachuPicchu,
+        // The Inspiro DM relay is the Saturn family (accessory type 44, INSPIRO in the protected area)
+        Inspiro = Saturn,
     }
     
     /// <summary>
