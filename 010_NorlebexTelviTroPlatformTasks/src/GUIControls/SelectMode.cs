@@ -1,75 +1,13 @@
-using System.Drawing;
-using System.Windows.Forms;
-
 namespace Norlebex.TelviTro.Platform.Tasks.GUIControls
 {
     /// <summary>
     /// Asks for the device mode: Yes selects DM only, No selects DM + FM.
     /// </summary>
-    internal class SelectMode : Form
+    internal class SelectMode : YesNoForm
     {
-        private Label questionLabel;
-        private Button yesButton;
-        private Button noButton;
-
-        /// <summary>
-        /// Default constructor.
-        /// </summary>
         public SelectMode()
+            : base("Select mode", "Which mode shall be written to the device?", "&DM only", "DM + &FM")
         {
-            InitializeComponent();
-        }
-
-        /// <summary>
-        /// Required method for Designer support.
-        /// </summary>
-        private void InitializeComponent()
-        {
-            this.questionLabel = new Label();
-            this.yesButton = new Button();
-            this.noButton = new Button();
-            this.SuspendLayout();
-            // 
-            // questionLabel
-            // 
-            this.questionLabel.Location = new Point(12, 9);
-            this.questionLabel.Name = "questionLabel";
-            this.questionLabel.Size = new Size(260, 40);
-            this.questionLabel.Text = "Which mode shall be written to the device?";
-            // 
-            // yesButton
-            // 
-            this.yesButton.DialogResult = DialogResult.Yes;
-            this.yesButton.Location = new Point(12, 56);
-            this.yesButton.Name = "yesButton";
-            this.yesButton.Size = new Size(125, 23);
-            this.yesButton.TabIndex = 0;
-            this.yesButton.Text = "&DM only";
-            // 
-            // noButton
-            // 
-            this.noButton.DialogResult = DialogResult.No;
-            this.noButton.Location = new Point(147, 56);
-            this.noButton.Name = "noButton";
-            this.noButton.Size = new Size(125, 23);
-            this.noButton.TabIndex = 1;
-            this.noButton.Text = "DM + &FM";
-            // 
-            // SelectMode
-            // 
-            this.AcceptButton = this.yesButton;
-            this.CancelButton = this.noButton;
-            this.ClientSize = new Size(284, 91);
-            this.Controls.Add(this.questionLabel);
-            this.Controls.Add(this.yesButton);
-            this.Controls.Add(this.noButton);
-            this.FormBorderStyle = FormBorderStyle.FixedDialog;
-            this.MaximizeBox = false;
-            this.MinimizeBox = false;
-            this.Name = "SelectMode";
-            this.StartPosition = FormStartPosition.CenterParent;
-            this.Text = "Select mode";
-            this.ResumeLayout(false);
         }
     }
 }

@@ -15,15 +15,15 @@ namespace Norlebex.TelviTro.Tests.PlatformTasks
     [Collection("TasksConfiguration")]
     public class ContainerConfiguratorTests
     {
-        // With EmulateDeviceServices true the configurator reads the entry assembly's name, which
-        // the test host does not have; the emulated services are taken directly below.
-        [Fact]
-        public void RegistersTheRealServicesWhenEmulationIsOff()
+        [Theory]
+        [InlineData(false, typeof(Platform.Tasks.Device.DeviceAccessorService), typeof(Platform.Tasks.Device.DeviceFirmwareService))]
+        [InlineData(true, typeof(Platform.Tasks.Device.Emulation.DeviceAccessorService), typeof(Platform.Tasks.Device.Emulation.DeviceFirmwareService))]
+        public void RegistersTheServicesTheSectionChooses(bool emulate, Type accessorService, Type firmwareService)
         {
-            Dictionary<Type, Type> registered = TasksConfiguration.Configure(false);
+            Dictionary<Type, Type> registered = TasksConfiguration.Configure(emulate);
 
-            Assert.Equal(typeof(Platform.Tasks.Device.DeviceAccessorService), registered[typeof(IDeviceAccessorService)]);
-            Assert.Equal(typeof(Platform.Tasks.Device.DeviceFirmwareService), registered[typeof(IDeviceFirmwareService)]);
+            Assert.Equal(accessorService, registered[typeof(IDeviceAccessorService)]);
+            Assert.Equal(firmwareService, registered[typeof(IDeviceFirmwareService)]);
         }
 
         [Fact]
