@@ -4,10 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Text;
-using System.Text.RegularExpressions;
-using System.Threading;
 using Norlebex.TelviTro.Platform.Device.Interface;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Types;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types.Channels;
@@ -15,7 +12,7 @@ using ProtoBuf;
 
 namespace Norlebex.TelviTro.DeviceStandIn
 {
-    public class Arm9Accessory : IWapLinkAccessory
+    public class Arm9Accessory : WapLinkAccessory
     {
         #region Flash layout (as ARM9BootloaderDevice addresses it)
 
@@ -40,10 +37,8 @@ namespace Norlebex.TelviTro.DeviceStandIn
         /// Items kept in the database area of the flash: erasing that area clears them.
         /// </summary>
         private readonly ushort[] databaseItems;
-        private readonly IDictionary<uint, byte> flash = new Dictionary<uint, byte>();
-        private readonly IDictionary<ushort, byte[]> items = new Dictionary<ushort, byte[]>();
+        private readonly SimulatedFlash flash = new SimulatedFlash();
         private readonly IDictionary<ushort, byte[]> blankItems = new Dictionary<ushort, byte[]>();
-        private SimulatedHidDevice current;
 
         /// <summary>
         /// An Audio Dongle (accessory type 77, USB product 0x0108, bootloader 0x0F00) with layout 1,
@@ -92,49 +87,24 @@ namespace Norlebex.TelviTro.DeviceStandIn
 
         public Arm9Accessory(ushort accessoryType, ushort productId, ushort bootloaderProductId, string product, uint internalId,
             string serialNumber, byte layoutVersion, byte commonLayoutVersion)
+            : base(accessoryType, productId, product, internalId, serialNumber, layoutVersion, commonLayoutVersion)
         {
-            AccessoryType = accessoryType;
-            ProductId = productId;
             BootloaderProductId = bootloaderProductId;
-            Product = product;
-            InternalId = internalId;
-            SerialNumber = serialNumber;
-            LayoutVersion = layoutVersion;
-            CommonLayoutVersion = commonLayoutVersion;
             databaseItems = new ushort[] { 1, 3, 4 };
             WriteProtectedArea();
         }
 
         #region Properties
 
-        public ushort AccessoryType { get; private set; }
-        public ushort ProductId { get; private set; }
         public ushort BootloaderProductId { get; private set; }
-        public string Product { get; private set; }
-        public uint InternalId { get; private set; }
-        public string SerialNumber { get; private set; }
-        public byte LayoutVersion { get; private set; }
-        public byte CommonLayoutVersion { get; private set; }
-
-        public IDictionary<ushort, byte[]> Items
-        {
-            get { return items; }
-        }
 
         /// <summary>
         /// The version the application image in the program area names, null without a valid
         /// image (the accessory then stays in its bootloader).
         /// </summary>
-        public Version FirmwareVersion
+        public override Version FirmwareVersion
         {
-            get
-            {
-                string text = Encoding.ASCII.GetString(ReadFlash(ProgramStart, 64));
-                Match match = Regex.Match(text, @"application (\d+)\.(\d+)\.(\d+)");
-                return match.Success
-                    ? new Version(int.Parse(match.Groups[1].Value), int.Parse(match.Groups[2].Value), int.Parse(match.Groups[3].Value))
-                    : null;
-            }
+            get { return flash.ImageVersion(ProgramStart, "application"); }
         }
 
         /// <summary>
@@ -144,7 +114,7 @@ namespace Norlebex.TelviTro.DeviceStandIn
 
         public bool InBootloader
         {
-            get { return current is Arm9BootloaderInterface; }
+            get { return Current is Arm9BootloaderInterface; }
         }
 
         #endregion
@@ -152,42 +122,13 @@ namespace Norlebex.TelviTro.DeviceStandIn
         #region Plugging
 
         /// <summary>
-        /// Connects the accessory; it starts its application when the flash holds one.
+        /// Without an application image in the flash the accessory stays in its bootloader.
         /// </summary>
-        public void Plug()
+        protected override SimulatedHidDevice CreateInterface(bool bootloader)
         {
-            Start(FirmwareVersion == null);
-        }
-
-        public void Unplug()
-        {
-            SimulatedHidDevice device = current;
-            current = null;
-            if (device != null)
-            {
-                SimulatedHidBus.Unplug(device);
-            }
-        }
-
-        /// <summary>
-        /// Leaves the bus and comes back a moment later in the mode asked for, as a new USB device.
-        /// </summary>
-        public void Reboot(bool toBootloader)
-        {
-            Unplug();
-            ThreadPool.QueueUserWorkItem(state =>
-            {
-                Thread.Sleep(300);
-                Start(toBootloader || FirmwareVersion == null);
-            });
-        }
-
-        private void Start(bool bootloader)
-        {
-            current = bootloader
+            return bootloader || FirmwareVersion == null
                 ? (SimulatedHidDevice)new Arm9BootloaderInterface(this, BootloaderProductId)
                 : new WapLinkInterface(this, ProductId, Product, 0);
-            SimulatedHidBus.Plug(current);
         }
 
         #endregion
@@ -196,45 +137,24 @@ namespace Norlebex.TelviTro.DeviceStandIn
 
         internal byte[] ReadFlash(uint address, uint count)
         {
-            byte[] result = new byte[count];
-            lock (flash)
-            {
-                for (uint i = 0; i < count; i++)
-                {
-                    byte value;
-                    result[i] = flash.TryGetValue(address + i, out value) ? value : (byte)0xFF;
-                }
-            }
-            return result;
+            return flash.Read(address, count);
         }
 
         internal void WriteFlash(uint address, byte[] data)
         {
-            lock (flash)
-            {
-                for (uint i = 0; i < data.Length; i++)
-                {
-                    flash[address + i] = data[i];
-                }
-            }
+            flash.Write(address, data);
         }
 
         internal void EraseFlash(uint startAddress, uint endAddress)
         {
-            lock (flash)
-            {
-                foreach (uint address in flash.Keys.Where(a => a >= startAddress && a <= endAddress).ToList())
-                {
-                    flash.Remove(address);
-                }
-            }
+            flash.Erase(startAddress, endAddress);
             if (startAddress <= DatabaseEnd && endAddress >= DatabaseStart)
             {
-                lock (items)
+                lock (Items)
                 {
                     foreach (ushort index in databaseItems)
                     {
-                        items[index] = (byte[])blankItems[index].Clone();
+                        Items[index] = (byte[])blankItems[index].Clone();
                     }
                 }
             }
@@ -264,7 +184,7 @@ namespace Norlebex.TelviTro.DeviceStandIn
 
         private void SetItem(ushort index, object value, bool inDatabase)
         {
-            items[index] = WapLinkInterface.EncodeItem(AccessoryType, LayoutVersion, CommonLayoutVersion, index, value);
+            SetItem(index, value);
             if (inDatabase)
             {
                 blankItems[index] = WapLinkInterface.EncodeItem(AccessoryType, LayoutVersion, CommonLayoutVersion, index, string.Empty);

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using System.Text.RegularExpressions;
 using Norlebex.TelviTro.Platform.Device.Interface;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Protocol;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WFU.Protocol;
@@ -25,7 +24,7 @@ namespace Norlebex.TelviTro.DeviceStandIn
         /// <summary>
         /// Flash bytes by byte address (word address * 4).
         /// </summary>
-        private readonly IDictionary<uint, byte> flash = new Dictionary<uint, byte>();
+        private readonly SimulatedFlash flash = new SimulatedFlash();
         private bool unlocked;
 
         /// <summary>
@@ -67,13 +66,7 @@ namespace Norlebex.TelviTro.DeviceStandIn
         /// </summary>
         public Version FirmwareVersion
         {
-            get
-            {
-                Match match = Regex.Match(Encoding.ASCII.GetString(Read(ApplicationStart, 64)), @"firmware (\d+)\.(\d+)\.(\d+)");
-                return match.Success
-                    ? new Version(int.Parse(match.Groups[1].Value), int.Parse(match.Groups[2].Value), int.Parse(match.Groups[3].Value))
-                    : null;
-            }
+            get { return flash.ImageVersion(ApplicationStart * 4, "firmware"); }
         }
 
         /// <summary>
@@ -196,10 +189,7 @@ namespace Norlebex.TelviTro.DeviceStandIn
                     // the loader erases the whole application area
                     if (unlocked)
                     {
-                        lock (flash)
-                        {
-                            flash.Clear();
-                        }
+                        flash.Erase(uint.MinValue, uint.MaxValue);
                     }
                     Cfm(new EraseCfm(data), ControlCommand.EraseCfm, unlocked ? Success : Failure);
                     break;
@@ -252,27 +242,12 @@ namespace Norlebex.TelviTro.DeviceStandIn
 
         private byte[] Read(uint wordAddress, uint count)
         {
-            byte[] result = new byte[count];
-            lock (flash)
-            {
-                for (uint i = 0; i < count; i++)
-                {
-                    byte value;
-                    result[i] = flash.TryGetValue(wordAddress * 4 + i, out value) ? value : (byte)0xFF;
-                }
-            }
-            return result;
+            return flash.Read(wordAddress * 4, count);
         }
 
         private void Write(uint wordAddress, byte[] data)
         {
-            lock (flash)
-            {
-                for (uint i = 0; i < data.Length; i++)
-                {
-                    flash[wordAddress * 4 + i] = data[i];
-                }
-            }
+            flash.Write(wordAddress * 4, data);
         }
 
         #endregion

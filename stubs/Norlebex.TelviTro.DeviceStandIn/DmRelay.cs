@@ -2,16 +2,14 @@
 // carries WACP messages and WFU frames to the wireless DM receiver it reaches.
 using System;
 using System.Collections.Generic;
-using System.Threading;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Types;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Protocol;
 
 namespace Norlebex.TelviTro.DeviceStandIn
 {
-    public class DmRelay : IWapLinkAccessory
+    public class DmRelay : WapLinkAccessory
     {
-        private readonly IDictionary<ushort, byte[]> items = new Dictionary<ushort, byte[]>();
-        private SimulatedHidDevice current;
+        private const int WfuFrameSize = 32;
 
         /// <summary>
         /// An Inspiro relay with firmware 4.1.0 that reaches the given receiver.
@@ -22,66 +20,26 @@ namespace Norlebex.TelviTro.DeviceStandIn
         }
 
         public DmRelay(ushort accessoryType, ushort productId, string product, uint internalId, string serialNumber, Version firmwareVersion, DmReceiver receiver)
+            : base(accessoryType, productId, product, internalId, serialNumber, 1, 1)
         {
-            AccessoryType = accessoryType;
-            ProductId = productId;
-            Product = product;
-            InternalId = internalId;
-            SerialNumber = serialNumber;
             FirmwareVersion = firmwareVersion;
             Receiver = receiver;
-            LayoutVersion = 1;
-            CommonLayoutVersion = 1;
         }
 
         #region Properties
 
-        public ushort AccessoryType { get; private set; }
-        public ushort ProductId { get; private set; }
-        public string Product { get; private set; }
-        public uint InternalId { get; private set; }
-        public string SerialNumber { get; private set; }
-        public byte LayoutVersion { get; private set; }
-        public byte CommonLayoutVersion { get; private set; }
-        public Version FirmwareVersion { get; private set; }
+        public override Version FirmwareVersion { get; }
         public DmReceiver Receiver { get; private set; }
 
-        public IDictionary<ushort, byte[]> Items
-        {
-            get { return items; }
-        }
-
         #endregion
 
-        #region Plugging
-
-        public void Plug()
+        /// <summary>
+        /// The relay has no bootloader face: it always comes back as itself.
+        /// </summary>
+        protected override SimulatedHidDevice CreateInterface(bool bootloader)
         {
-            current = new DmRelayInterface(this);
-            SimulatedHidBus.Plug(current);
+            return new DmRelayInterface(this);
         }
-
-        public void Unplug()
-        {
-            SimulatedHidDevice device = current;
-            current = null;
-            if (device != null)
-            {
-                SimulatedHidBus.Unplug(device);
-            }
-        }
-
-        public void Reboot(bool toBootloader)
-        {
-            Unplug();
-            ThreadPool.QueueUserWorkItem(state =>
-            {
-                Thread.Sleep(300);
-                Plug();
-            });
-        }
-
-        #endregion
 
         /// <summary>
         /// The relay's USB face: the WAPLink application plus the WACP and WFU relay protocols.
@@ -90,8 +48,6 @@ namespace Norlebex.TelviTro.DeviceStandIn
         private class DmRelayInterface : WapLinkInterface
         {
             private const ushort RelayReportLength = 129;
-            private const byte Done = 1;
-            private const int WfuFrameSize = 32;
             private const int MaxWfuFramesPerAnswer = 3;
 
             private readonly DmRelay relay;
@@ -124,16 +80,16 @@ namespace Norlebex.TelviTro.DeviceStandIn
                 {
                     case WacpRelayCommand.StartWacpReq:
                         wacpStarted = true;
-                        SendStatus(ProtocolType.WACPRelay, (byte)WacpRelayCommand.StartWacpCfm, Done);
+                        SendStatus(ProtocolType.WACPRelay, (byte)WacpRelayCommand.StartWacpCfm, Success);
                         break;
                     case WacpRelayCommand.StopWacpReq:
                         wacpStarted = false;
-                        SendStatus(ProtocolType.WACPRelay, (byte)WacpRelayCommand.StopWacpCfm, Done);
+                        SendStatus(ProtocolType.WACPRelay, (byte)WacpRelayCommand.StopWacpCfm, Success);
                         break;
                     case WacpRelayCommand.RebootWacpSwitchReq:
                         // the receiver restarts in its loader, ready for WFU
                         relay.Receiver.RebootToWfu();
-                        SendStatus(ProtocolType.WACPRelay, (byte)WacpRelayCommand.RelayWacpSwitchCfm, Done);
+                        SendStatus(ProtocolType.WACPRelay, (byte)WacpRelayCommand.RelayWacpSwitchCfm, Success);
                         break;
                     case WacpRelayCommand.RelayWacpReq:
                         {
@@ -157,16 +113,16 @@ namespace Norlebex.TelviTro.DeviceStandIn
                 {
                     case WfuRelayCommand.StartWfuReq:
                         wfuStarted = true;
-                        SendStatus(ProtocolType.WFURelay, (byte)WfuRelayCommand.StartWfuCfm, Done);
+                        SendStatus(ProtocolType.WFURelay, (byte)WfuRelayCommand.StartWfuCfm, Success);
                         break;
                     case WfuRelayCommand.StartRemoteWfuReq:
                         wfuStarted = true;
-                        SendStatus(ProtocolType.WFURelay, (byte)WfuRelayCommand.StartRemoteWfuCfm, Done);
+                        SendStatus(ProtocolType.WFURelay, (byte)WfuRelayCommand.StartRemoteWfuCfm, Success);
                         break;
                     case WfuRelayCommand.StopWfuReq:
                         wfuStarted = false;
                         wfuAnswers.Clear();
-                        SendStatus(ProtocolType.WFURelay, (byte)WfuRelayCommand.StopWfuCfm, Done);
+                        SendStatus(ProtocolType.WFURelay, (byte)WfuRelayCommand.StopWfuCfm, Success);
                         break;
                     case WfuRelayCommand.RelayWfuReq:
                         {
@@ -181,7 +137,7 @@ namespace Norlebex.TelviTro.DeviceStandIn
                                 }
                             }
                             RelayWfuAnswer cfm = new RelayWfuAnswer(NewReport());
-                            cfm.Status = wfuStarted ? Done : (byte)0;
+                            cfm.Status = wfuStarted ? Success : Failure;
                             byte sent = 0;
                             while (wfuAnswers.Count > 0 && sent < MaxWfuFramesPerAnswer)
                             {
@@ -231,10 +187,8 @@ namespace Norlebex.TelviTro.DeviceStandIn
 
             public void SetFrame(int index, byte[] frame)
             {
-                SetBytes(FramesOffset + index * RelayWfuFrameSize, frame);
+                SetBytes(FramesOffset + index * WfuFrameSize, frame);
             }
-
-            private const int RelayWfuFrameSize = 32;
         }
     }
 }

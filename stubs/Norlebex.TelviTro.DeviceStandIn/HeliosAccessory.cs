@@ -5,19 +5,17 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Threading;
 
 namespace Norlebex.TelviTro.DeviceStandIn
 {
-    public class HeliosAccessory : IWapLinkAccessory
+    public class HeliosAccessory : WapLinkAccessory
     {
         /// <summary>
         /// The Helios accessories plugged in, for the Helios helper, which finds its device itself.
         /// </summary>
         private static readonly List<HeliosAccessory> plugged = new List<HeliosAccessory>();
 
-        private readonly IDictionary<ushort, byte[]> items = new Dictionary<ushort, byte[]>();
-        private SimulatedHidDevice current;
+        private Version firmwareVersion;
 
         /// <summary>
         /// A Titania Microphone (accessory type 1058, USB product 0x0220, bootloader 0x0F07).
@@ -34,85 +32,47 @@ namespace Norlebex.TelviTro.DeviceStandIn
         }
 
         public HeliosAccessory(ushort accessoryType, ushort productId, ushort bootloaderProductId, string product, uint internalId, string serialNumber, Version firmwareVersion)
-        {
-            AccessoryType = accessoryType;
-            ProductId = productId;
-            BootloaderProductId = bootloaderProductId;
-            Product = product;
-            InternalId = internalId;
-            SerialNumber = serialNumber;
-            FirmwareVersion = firmwareVersion;
             // Helios firmware reports no layout version: the program reads their items with layout 0
-            LayoutVersion = 0;
-            CommonLayoutVersion = 1;
+            : base(accessoryType, productId, product, internalId, serialNumber, 0, 1)
+        {
+            BootloaderProductId = bootloaderProductId;
+            this.firmwareVersion = firmwareVersion;
         }
 
         #region Properties
 
-        public ushort AccessoryType { get; private set; }
-        public ushort ProductId { get; private set; }
         public ushort BootloaderProductId { get; private set; }
-        public string Product { get; private set; }
-        public uint InternalId { get; private set; }
-        public string SerialNumber { get; private set; }
-        public byte LayoutVersion { get; private set; }
-        public byte CommonLayoutVersion { get; private set; }
-        public Version FirmwareVersion { get; private set; }
+
+        public override Version FirmwareVersion
+        {
+            get { return firmwareVersion; }
+        }
 
         public bool InBootloader
         {
-            get { return current is HeliosBootloaderInterface; }
-        }
-
-        public IDictionary<ushort, byte[]> Items
-        {
-            get { return items; }
+            get { return Current is HeliosBootloaderInterface; }
         }
 
         #endregion
 
         #region Plugging
 
-        public void Plug()
+        public override void Plug()
         {
             HeliosHelperLink.Register();
             lock (plugged)
             {
-                plugged.RemoveAll(a => a.current == null || !SimulatedHidBus.IsPlugged(a.current));
+                plugged.RemoveAll(a => a.Current == null || !SimulatedHidBus.IsPlugged(a.Current));
                 plugged.Add(this);
             }
-            Start(false);
+            base.Plug();
         }
 
-        public void Unplug()
+        protected override SimulatedHidDevice CreateInterface(bool bootloader)
         {
-            SimulatedHidDevice device = current;
-            current = null;
-            if (device != null)
-            {
-                SimulatedHidBus.Unplug(device);
-            }
-        }
-
-        /// <summary>
-        /// Leaves the bus and comes back a moment later in the mode asked for, as a new USB device.
-        /// </summary>
-        public void Reboot(bool toBootloader)
-        {
-            Unplug();
-            ThreadPool.QueueUserWorkItem(state =>
-            {
-                Thread.Sleep(300);
-                Start(toBootloader);
-            });
-        }
-
-        private void Start(bool bootloader)
-        {
-            current = bootloader
+            return bootloader
                 ? (SimulatedHidDevice)new HeliosBootloaderInterface(this, BootloaderProductId)
                 : new WapLinkInterface(this, ProductId, Product, 2);
-            SimulatedHidBus.Plug(current);
         }
 
         /// <summary>
@@ -122,7 +82,7 @@ namespace Norlebex.TelviTro.DeviceStandIn
         {
             lock (plugged)
             {
-                return plugged.FirstOrDefault(a => a.current != null && SimulatedHidBus.IsPlugged(a.current) && a.InBootloader == inBootloader);
+                return plugged.FirstOrDefault(a => a.Current != null && SimulatedHidBus.IsPlugged(a.Current) && a.InBootloader == inBootloader);
             }
         }
 
@@ -145,13 +105,8 @@ namespace Norlebex.TelviTro.DeviceStandIn
                 progress(state, 1, 2);
                 progress(state, 2, 2);
             }
-            FirmwareVersion = Version.Parse(match.Groups[1].Value);
+            firmwareVersion = Version.Parse(match.Groups[1].Value);
             return true;
-        }
-
-        private void SetItem(ushort index, object value)
-        {
-            items[index] = WapLinkInterface.EncodeItem(AccessoryType, LayoutVersion, CommonLayoutVersion, index, value);
         }
     }
 }

@@ -186,15 +186,10 @@ namespace Norlebex.TelviTro.DeviceStandIn
         public bool ReadFile(IntPtr hFile, byte[] lpBuffer, uint nNumberOfBytesToRead, out uint lpNumberOfBytesRead, IntPtr lpOverlapped)
         {
             lpNumberOfBytesRead = 0;
-            SimulatedHidDevice device;
-            lock (sync)
+            SimulatedHidDevice device = GetDevice(hFile);
+            if (device == null)
             {
-                OpenHandle open = Get(hFile);
-                if (open == null)
-                {
-                    return false;
-                }
-                device = open.Device;
+                return false;
             }
             byte[] report = device.WaitInput(NoLimitWait);
             if (report == null)
@@ -220,15 +215,10 @@ namespace Norlebex.TelviTro.DeviceStandIn
         public bool WriteFile(IntPtr hFile, byte[] lpBuffer, uint nNumberOfBytesToWrite, out uint lpNumberOfBytesWritten, IntPtr lpOverlapped)
         {
             lpNumberOfBytesWritten = 0;
-            SimulatedHidDevice device;
-            lock (sync)
+            SimulatedHidDevice device = GetDevice(hFile);
+            if (device == null)
             {
-                OpenHandle open = Get(hFile);
-                if (open == null)
-                {
-                    return false;
-                }
-                device = open.Device;
+                return false;
             }
             byte[] report = new byte[Math.Min(nNumberOfBytesToWrite, (uint)lpBuffer.Length)];
             Array.Copy(lpBuffer, report, report.Length);

@@ -1,7 +1,6 @@
 // Stand-in for the WAPLink side of an accessory's firmware: answers the WAPLink packets the program sends
 // (accessory info, configuration read/store/commit, ping, reboot) from the accessory's own state.
 using System;
-using System.Collections.Generic;
 using System.Text;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Protocol;
@@ -9,22 +8,6 @@ using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Types.Config
 
 namespace Norlebex.TelviTro.DeviceStandIn
 {
-    /// <summary>
-    /// What a WAPLink interface answers from: the accessory's identity, firmware version and
-    /// configuration items (item index to stored bytes).
-    /// </summary>
-    public interface IWapLinkAccessory
-    {
-        ushort AccessoryType { get; }
-        uint InternalId { get; }
-        string SerialNumber { get; }
-        byte LayoutVersion { get; }
-        byte CommonLayoutVersion { get; }
-        Version FirmwareVersion { get; }
-        IDictionary<ushort, byte[]> Items { get; }
-        void Reboot(bool toBootloader);
-    }
-
     public class WapLinkInterface : SimulatedHidDevice
     {
         /// <summary>
@@ -33,9 +16,9 @@ namespace Norlebex.TelviTro.DeviceStandIn
         protected const byte Success = 1;
         protected const byte Failure = 0;
 
-        private readonly IWapLinkAccessory accessory;
+        private readonly WapLinkAccessory accessory;
 
-        public WapLinkInterface(IWapLinkAccessory accessory, ushort productId, string product, byte reportId)
+        public WapLinkInterface(WapLinkAccessory accessory, ushort productId, string product, byte reportId)
             : base(productId, product, accessory.SerialNumber)
         {
             this.accessory = accessory;
@@ -43,11 +26,6 @@ namespace Norlebex.TelviTro.DeviceStandIn
         }
 
         public byte ReportId { get; private set; }
-
-        protected IWapLinkAccessory Accessory
-        {
-            get { return accessory; }
-        }
 
         protected internal override void Receive(byte[] report)
         {
