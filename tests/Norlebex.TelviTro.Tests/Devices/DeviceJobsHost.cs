@@ -32,9 +32,7 @@ namespace Norlebex.TelviTro.Tests.Devices
             new ContainerConfigurator().Configure(new TasksContainerRegistration(container));
             Accessor = container.Resolve<IDeviceAccessorService>();
             Firmware = container.Resolve<IDeviceFirmwareService>();
-            SimulatedHidBus.UnplugAll();
-            // the monitor notices the empty bus as it would an unplugged device
-            WaitFor(() => Accessor.DetectUsbDevice(true).Count == 0);
+            EmptyBus(Accessor);
         }
 
         public IDeviceAccessorService Accessor { get; private set; }
@@ -47,9 +45,24 @@ namespace Norlebex.TelviTro.Tests.Devices
         /// </summary>
         public IList<IDevice> DetectUsbDevices(int expected, bool updateFirmware = true)
         {
+            return DetectUsbDevices(Accessor, expected, updateFirmware);
+        }
+
+        public static IList<IDevice> DetectUsbDevices(IDeviceAccessorService accessor, int expected, bool updateFirmware = true)
+        {
             IList<IDevice> devices = null;
-            WaitFor(() => (devices = Accessor.DetectUsbDevice(updateFirmware)).Count == expected);
+            WaitFor(() => (devices = accessor.DetectUsbDevice(updateFirmware)).Count == expected);
             return devices.OrderBy(d => d.Id).ToList();
+        }
+
+        /// <summary>
+        /// Unplugs every device and waits until the accessor detects none: the monitor notices the
+        /// empty bus as it would an unplugged device.
+        /// </summary>
+        public static void EmptyBus(IDeviceAccessorService accessor)
+        {
+            SimulatedHidBus.UnplugAll();
+            DetectUsbDevices(accessor, 0);
         }
 
         public static void WaitFor(Func<bool> condition)

@@ -158,10 +158,10 @@ namespace Norlebex.TelviTro.Tests.Jobs
         /// </summary>
         public void Plug(params Action[] plugs)
         {
-            SimulatedHidBus.UnplugAll();
-            DeviceJobsHost.WaitFor(() => Resolve<IDeviceAccessorService>().DetectUsbDevice(true).Count == 0);
+            var accessor = Resolve<IDeviceAccessorService>();
+            DeviceJobsHost.EmptyBus(accessor);
             foreach (var plug in plugs) plug();
-            DeviceJobsHost.WaitFor(() => Resolve<IDeviceAccessorService>().DetectUsbDevice(true).Count == plugs.Length);
+            DeviceJobsHost.DetectUsbDevices(accessor, plugs.Length);
         }
 
         public T Resolve<T>()

@@ -279,7 +279,7 @@ namespace Norlebex.TelviTro.Tests.Tasks
                 host.Connect(dongle, inBootloader);
 
                 Assert.Equal(TaskStatus.Completed, TaskHost.Run(new RebootDevice(host.Headless, mode)));
-                DeviceJobsHost.WaitFor(() => host.Devices.Any(d => d.Id == dongle.InternalId && (d is IBootloaderBaseClass) == toBootloader));
+                DeviceJobsHost.WaitFor(() => host.Shown(dongle, toBootloader) != null);
             }
         }
 

@@ -26,7 +26,7 @@ namespace Norlebex.TelviTro.Tests.Tasks
                 ushort[] indexes = { 0x0800, 0x0802, 0x0814, 0x0815 };
                 for (int i = 0; i < indexes.Length; i++)
                 {
-                    covert.Items[indexes[i]] = WapLinkInterface.EncodeItem(CovertType, 0, 1, indexes[i], values[i]);
+                    covert.SetItem(indexes[i], values[i]);
                 }
                 covert.Plug();
                 IDevice device = host.DetectUsbDevices(1).Single();

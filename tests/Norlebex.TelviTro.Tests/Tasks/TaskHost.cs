@@ -81,8 +81,16 @@ namespace Norlebex.TelviTro.Tests.Tasks
             {
                 accessory.Plug();
             }
-            DeviceJobsHost.WaitFor(() => (Device = Devices.FirstOrDefault(d => d.Id == accessory.InternalId && (d is IBootloaderBaseClass) == bootloader)) != null);
+            DeviceJobsHost.WaitFor(() => (Device = Shown(accessory, bootloader)) != null);
             return Device;
+        }
+
+        /// <summary>
+        /// The device the accessory shows in the mode asked for, null while it shows none.
+        /// </summary>
+        public IElrotoDevice Shown(Arm9Accessory accessory, bool bootloader)
+        {
+            return Devices.FirstOrDefault(d => d.Id == accessory.InternalId && (d is IBootloaderBaseClass) == bootloader);
         }
 
         /// <summary>
