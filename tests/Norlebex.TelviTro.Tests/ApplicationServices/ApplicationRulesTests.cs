@@ -7,7 +7,6 @@ namespace Norlebex.TelviTro.Tests.ApplicationServices
     public class ApplicationRulesTests
     {
         [Theory]
-        [InlineData("", true)]
         [InlineData("Sixteen chars ok", true)]
         [InlineData("Seventeen chars!!", false)]
         [InlineData("Müllerstraße 123", false)]

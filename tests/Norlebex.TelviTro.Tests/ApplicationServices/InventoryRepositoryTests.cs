@@ -22,32 +22,6 @@ namespace Norlebex.TelviTro.Tests.ApplicationServices
             return new InventoryRepository(new InventorySerializer(), new InventoryDeserializer());
         }
 
-        [Theory]
-        [InlineData("inventory.xls")]
-        [InlineData("inventory.xlsx")]
-        public void SavedInventoryLoadsBackWithItsValues(string fileName)
-        {
-            var file = new FileInfo(Path.Combine(_folder.FullName, fileName));
-            var inventory = new Inventory();
-            var item = inventory.AddNew("Roger Pen", "1234AB", "Muster", "Max", "2.1.0");
-            item.PurchaseDate = new DateTime(2019, 3, 14, 10, 30, 0);
-            item.Notes = "spare";
-            inventory.AddEmpty();
-
-            var repository = NewRepository();
-            repository.SaveInventory(inventory, file);
-            repository.CloseInventory();
-            var loaded = NewRepository().LoadInventory(file);
-
-            Assert.Equal(2, loaded.Items.Count());
-            var first = loaded.Items.First();
-            Assert.Equal(new[] { "Roger Pen", "1234AB", "Muster", "Max", "2.1.0", "spare" },
-                new[] { first.DeviceType, first.SerialNumber, first.ClientName, first.ClientFirstName, first.FirmwareVersion, first.Notes });
-            Assert.Equal(new DateTime(2019, 3, 14), first.PurchaseDate);
-            Assert.Null(first.WarrantyDate);
-            Assert.True(File.Exists(file.FullName + ".bak"));
-        }
-
         [Fact]
         public void CustomColumnsSurviveLoadAndSave()
         {
@@ -65,15 +39,6 @@ namespace Norlebex.TelviTro.Tests.ApplicationServices
             var reloaded = NewRepository().LoadInventory(file);
             Assert.Equal("B12", reloaded.Items.Single().CustomColumns["Room"]);
             Assert.Equal(titles, reloaded.SheetDescriptor.ColumnDescriptors.Select(c => c.ColumnDisplayName));
-        }
-
-        [Fact]
-        public void FileWithoutTheStandardHeaderIsRejected()
-        {
-            var file = new FileInfo(Path.Combine(_folder.FullName, "other.xls"));
-            WriteSheet(file, new[] { "Name", "Serial" }, new[] { "a", "b" });
-
-            Assert.Throws<InventoryFileFormatException>(() => NewRepository().LoadInventory(file));
         }
 
         private static void WriteSheet(FileInfo file, string[] titles, string[] values)

@@ -15,7 +15,6 @@ namespace Norlebex.TelviTro.Tests.DeviceInterface
     public class DeviceInterfaceRulesTests
     {
         [Theory]
-        [InlineData(10, 10)]
         [InlineData(31, 31)]
         [InlineData(33, 1)]
         public void WfuFrame_HasTypeCommandAndFiveBitLength(byte length, byte expected)

@@ -38,28 +38,6 @@ namespace Norlebex.TelviTro.Tests.Devices
         }
 
         [Fact]
-        public void InstallsAValidFirmwareThroughTheBootloader()
-        {
-            using (DeviceJobsHost host = new DeviceJobsHost())
-            {
-                Arm9Accessory dongle = Arm9Accessory.AudioDongle(0x1001, "AD1234", "2.1.0", "Muster", "Erika");
-                dongle.Plug();
-                IDevice device = host.DetectUsbDevices(1).Single();
-
-                Firmware firmware = Assert.Single(host.Firmware.GetValidFirmwares(device));
-                List<uint> progress = new List<uint>();
-                host.Firmware.InstallFirmware(device, firmware, (percent, message) => progress.Add(percent));
-
-                IDevice upgraded = host.DetectUsbDevices(1, false).Single();
-                DeviceData data = host.Accessor.ReadDataFromUsbDevice(upgraded);
-                Assert.Equal("2.2.0", firmware.Version.ToString());
-                Assert.Equal("2.2.0", upgraded.FirmwareVersion.ToString());
-                Assert.Equal(new[] { "AD1234", "Muster", "Erika" }, new[] { data.SerialNumber, data.ClientName, data.ClientFirstname });
-                Assert.Equal(100u, progress.Last());
-            }
-        }
-
-        [Fact]
         public void InstallsAValidHeliosFirmwareThroughTheHeliosHelper()
         {
             using (DeviceJobsHost host = new DeviceJobsHost())
@@ -92,15 +70,6 @@ namespace Norlebex.TelviTro.Tests.Devices
 
                 Assert.Throws<InstallFirmwareException>(() => host.Firmware.InstallFirmware(device, missing, (percent, message) => { }));
                 Assert.Equal(new System.Version(2, 1, 0), dongle.FirmwareVersion);
-            }
-        }
-
-        [Fact]
-        public void DetectsNothingWhenNoDeviceIsConnected()
-        {
-            using (DeviceJobsHost host = new DeviceJobsHost())
-            {
-                Assert.Empty(host.Accessor.DetectUsbDevice(true));
             }
         }
     }

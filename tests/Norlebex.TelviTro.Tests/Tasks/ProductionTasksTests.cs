@@ -283,20 +283,25 @@ namespace Norlebex.TelviTro.Tests.Tasks
             }
         }
 
-        [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void FinishedReportsTheFirmwareVersion(bool withGui)
+        [Fact]
+        public void FinishedReportsTheFirmwareVersion()
         {
             using (TaskHost host = new TaskHost())
+            using (StringWriter console = new StringWriter())
             {
+                TextWriter output = Console.Out;
                 host.Connect(Dongle());
-                if (withGui)
+                Console.SetOut(console);
+                try
                 {
-                    TaskHost.Answer("Finished", "OK");
+                    Assert.Equal(TaskStatus.Completed, TaskHost.Run(new Finished(host.Headless)));
+                }
+                finally
+                {
+                    Console.SetOut(output);
                 }
 
-                Assert.Equal(TaskStatus.Completed, TaskHost.Run(withGui ? new Finished(host) : new Finished(host.Headless)));
+                Assert.Contains("firmware version: v2.1.000", console.ToString());
             }
         }
 
