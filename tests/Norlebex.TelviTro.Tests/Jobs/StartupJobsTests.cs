@@ -2,6 +2,8 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using Norlebex.General.Presentation.Localization;
+using Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Common.Workflows;
 using Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.FmSuccessware;
 using Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.ReadData;
 using Norlebex.TelviTro.DMFirmwareUpgradeApp.UserInterface.Views;
@@ -70,8 +72,15 @@ namespace Norlebex.TelviTro.Tests.Jobs
 
                 helpMenu.ShowHelpTabCommand.Execute(null);
                 var help = Assert.IsType<HelpViewModel>(content.ActiveTab.ViewModel);
+                var language = host.TranslationManager.Language;
+                help.Language = help.AvailableLanguages.Single(l => l.Name == "de-DE");
+                Assert.Equal("Daten lesen", content.FirmwareTabs[1].ViewModel.Title);
+                Assert.Equal("Mehrere Geräte erkannt.", host.TranslationManager.TranslateEnum(WorkflowFailures.MultipleDevicesDetected, EnumTranslationType.Default, null));
                 help.Language = help.AvailableLanguages.Single(l => l.Name == "fr-FR");
                 Assert.Equal(new CultureInfo("fr-FR"), host.TranslationManager.Language);
+                Assert.Equal("Lire les données", content.FirmwareTabs[1].ViewModel.Title);
+                Assert.Equal("Plusieurs appareils détectés.", host.TranslationManager.TranslateEnum(WorkflowFailures.MultipleDevicesDetected, EnumTranslationType.Default, null));
+                host.TranslationManager.ChangeLanguage(language);
                 Assert.Equal(1, content.DatabaseTabs.Concat(content.FirmwareTabs).Concat(content.HelpTabs).Count(t => t.IsSelected));
 
                 helpMenu.ShowAboutDialogCommand.Execute(null);
