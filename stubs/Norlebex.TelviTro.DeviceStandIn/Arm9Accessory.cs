@@ -58,11 +58,15 @@ namespace Norlebex.TelviTro.DeviceStandIn
 
         /// <summary>
         /// A Dynamic SoundField Link (accessory type 0x1025, USB product 0x0107, bootloader 0x0F06, layout 1)
-        /// with a Bluetooth chip; without a firmware version its flash holds no application image.
+        /// with a Bluetooth chip; without a firmware version its flash holds no application image. Its
+        /// bootloader's reports carry a whole 256-byte flash page after the fill header, and its write
+        /// buffer holds several.
         /// </summary>
         public static Arm9Accessory DynamicSoundFieldLink(uint internalId, string serialNumber, string firmwareVersion, string bluetoothVersion)
         {
             Arm9Accessory accessory = new Arm9Accessory(0x1025, 0x0107, 0x0F06, "Dynamic SoundField Link", internalId, serialNumber, 1, 1);
+            accessory.BootloaderReportLength = 12 + 256;
+            accessory.BootloaderWriteBufferSize = 1024;
             accessory.Bluetooth = new BluetoothChip(bluetoothVersion);
             accessory.SetItem(1, serialNumber, true);
             accessory.SetItem(2, (ushort)0x0100, false);
@@ -90,6 +94,8 @@ namespace Norlebex.TelviTro.DeviceStandIn
             : base(accessoryType, productId, product, internalId, serialNumber, layoutVersion, commonLayoutVersion)
         {
             BootloaderProductId = bootloaderProductId;
+            BootloaderReportLength = SimulatedHidDevice.DefaultReportLength;
+            BootloaderWriteBufferSize = 256;
             databaseItems = new ushort[] { 1, 3, 4 };
             WriteProtectedArea();
         }
@@ -97,6 +103,8 @@ namespace Norlebex.TelviTro.DeviceStandIn
         #region Properties
 
         public ushort BootloaderProductId { get; private set; }
+        public ushort BootloaderReportLength { get; private set; }
+        public uint BootloaderWriteBufferSize { get; private set; }
 
         /// <summary>
         /// The version the application image in the program area names, null without a valid

@@ -12,7 +12,6 @@ namespace Norlebex.TelviTro.DeviceStandIn
     public class Arm9BootloaderInterface : SimulatedHidDevice
     {
         private const uint ProtocolVersion = 4;
-        private const uint WriteBufferSize = 256;
         private const byte Ok = 0x00;
         private const byte Error = 0x01;
         private const byte GetDeviceTypeCommand = 19;
@@ -26,12 +25,8 @@ namespace Norlebex.TelviTro.DeviceStandIn
             : base(productId, accessory.Product + " Bootloader", string.Empty)
         {
             this.accessory = accessory;
+            ReportLength = accessory.BootloaderReportLength;
         }
-
-        /// <summary>
-        /// The last message the host wrote to the bootloader's display.
-        /// </summary>
-        public string LastMessage { get; private set; }
 
         protected internal override void Receive(byte[] report)
         {
@@ -69,7 +64,6 @@ namespace Norlebex.TelviTro.DeviceStandIn
                     Answer(NewAnswer(d => new MinorRevisionCfm(d), DownloadCommand.MinorRevisionCfm, Ok).GetReportData());
                     break;
                 case DownloadCommand.WriteMessageReq:
-                    LastMessage = frame.Text(11);
                     Answer(NewAnswer(d => new WriteMessageCfm(d), DownloadCommand.WriteMessageCfm, Ok).GetReportData());
                     break;
                 case DownloadCommand.ReadMemoryExtReq:
@@ -95,7 +89,7 @@ namespace Norlebex.TelviTro.DeviceStandIn
                         writeAddress = Decode(new ResetWriteBufferReq(Codec, 0), report, p => p.GetReportData()).Address;
                         writeBuffer.Clear();
                         ResetWriteBufferCfm cfm = NewAnswer(d => new ResetWriteBufferCfm(d), DownloadCommand.ResetWriteBufferCfm, Ok);
-                        cfm.BufferSize = WriteBufferSize;
+                        cfm.BufferSize = accessory.BootloaderWriteBufferSize;
                         Answer(cfm.GetReportData());
                     }
                     break;
@@ -104,7 +98,7 @@ namespace Norlebex.TelviTro.DeviceStandIn
                         // no confirmation: the data follow the command, size and dummy fields
                         uint size = Decode(new FillWriteBufferReq(Codec, 0), report, p => p.GetReportData()).Size;
                         int start = (int)FillWriteBufferReq.DataOffset + 1;
-                        for (int i = 0; i < size && start + i < report.Length && writeBuffer.Count < WriteBufferSize; i++)
+                        for (int i = 0; i < size && start + i < report.Length && writeBuffer.Count < accessory.BootloaderWriteBufferSize; i++)
                         {
                             writeBuffer.Add(report[start + i]);
                         }
@@ -199,17 +193,6 @@ namespace Norlebex.TelviTro.DeviceStandIn
             public void SetUInt32(int offset, uint value)
             {
                 SetInt32U(offset, value);
-            }
-
-            public string Text(int offset)
-            {
-                byte[] data = GetReportData();
-                int end = offset + 1;
-                while (end < data.Length && data[end] != 0)
-                {
-                    end++;
-                }
-                return System.Text.Encoding.ASCII.GetString(data, offset + 1, end - offset - 1);
             }
         }
     }

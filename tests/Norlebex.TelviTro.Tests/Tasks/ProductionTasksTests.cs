@@ -83,18 +83,26 @@ namespace Norlebex.TelviTro.Tests.Tasks
             }
         }
 
-        [Fact]
-        public void UpdateFirmwareDownloadsTheImageThroughTheBootloader()
+        /// <summary>
+        /// The release Validation accepted, into the bootloader of an Audio Dongle and of a Dynamic
+        /// SoundField Link (whose flash takes whole 256-byte pages).
+        /// </summary>
+        [Theory]
+        [InlineData(false, "AudioDongleSc application 2.3.0")]
+        [InlineData(true, "DynSLSc application 1.1.0")]
+        public void UpdateFirmwareDownloadsTheValidatedImageThroughTheBootloader(bool link, string image)
         {
             using (TaskHost host = new TaskHost())
             {
-                Arm9Accessory dongle = Dongle();
-                host.Connect(dongle, true);
-                host.Image("app.bin", "AudioDongleSc application 2.3.0\n");
-                host.FirmwareImage = host.Text("app.ini", "[task01]\ntype=flashWrite\nfile=app.bin\noffset=65536\nversion=2.3.0\n");
+                Arm9Accessory accessory = link ? Link() : Dongle();
+                host.Connect(accessory, true);
+                host.Image("app.bin", image + "\n");
+                Validation validation = new Validation(host.Headless);
+                validation.SetIniFile(host.Text("app.ini", "[task01]\ntype=flashWrite\nfile=app.bin\noffset=65536\n").FullName);
 
+                Assert.Equal(TaskStatus.Completed, TaskHost.Run(validation));
                 Assert.Equal(TaskStatus.Completed, TaskHost.Run(new UpdateFirmware(host.Headless)));
-                Assert.Equal(new Version(2, 3, 0), dongle.FirmwareVersion);
+                Assert.Equal(image.Split(' ').Last(), accessory.FirmwareVersion.ToString());
             }
         }
 
