@@ -59,8 +59,8 @@ namespace Norlebex.TelviTro.Platform.Device.Devices.Helios
             if (engine.getHeliosImageInfos(file.FullName, ref versionString) == HeliosEngineReturnCode.ENGINE_SUCCESS)
             {
                 FWVersion = versionString;
-                // This array is replaced by the out argument; the step count is the number of
-                // entries before the first zero.
+                // The engine fills this array in place (it is passed by ref); the step count is
+                // the number of entries before the first zero.
                 uint[] progressCollection = new uint[20];
                 if (engine.getAllProgressStates(file.FullName, ref progressCollection) == HeliosEngineReturnCode.ENGINE_SUCCESS)
                 {

@@ -1,6 +1,7 @@
 /* Stand-in for the maker's native Helios helper (heliosHelperPCTool.dll): the seven functions the program
    imports. The helper talks to the Helios device itself; here it hands every command to the simulated
    Helios device, which registers its handler with standin_setHandler. */
+#include <stdio.h>
 #include <string.h>
 
 typedef void (*HeliosProgressCallback)(unsigned int progressState, unsigned int actualStep, unsigned int numSteps,
@@ -14,9 +15,33 @@ static HeliosProgressCallback progressCallback = 0;
 static void *progressObject = 0;
 static char lastAnswer[ANSWER_SIZE];
 
-/* progress states of an upload, in order, and their text */
+/* progress states of the upload of an image, in order, and their text */
 static const unsigned int updateSteps[] = { 1, 2, 3 };
 static const char *stepDetails[] = { "Erasing flash", "Writing image", "Verifying image" };
+
+/* the version an image names ("... firmware 1.3.0"), copied to version; 0 for a file that is no image */
+static int imageVersion(const char *path, char *version, size_t size)
+{
+    char text[256];
+    size_t count;
+    unsigned int major, minor, build;
+    const char *found;
+    FILE *file = fopen(path, "rb");
+    if (file == 0)
+    {
+        return 0;
+    }
+    count = fread(text, 1, sizeof(text) - 1, file);
+    fclose(file);
+    text[count] = '\0';
+    found = strstr(text, "firmware ");
+    if (found == 0 || sscanf(found, "firmware %u.%u.%u", &major, &minor, &build) != 3)
+    {
+        return 0;
+    }
+    snprintf(version, size, "%u.%u.%u", major, minor, build);
+    return 1;
+}
 
 void standin_setHandler(StandInHandler h)
 {
@@ -58,9 +83,12 @@ void getLastAnswerWithExtPointers(char *pToAnswer, int *pReturnedSize)
 
 void getImageInfos(const char *pathToHeliosFile, char *imageInfos)
 {
-    /* the caller passes an empty StringBuilder: only a short text fits */
-    (void)pathToHeliosFile;
-    strcpy(imageInfos, "helios");
+    /* the caller passes an empty StringBuilder: only a short text fits, the version; nothing for a
+       file that is no image */
+    if (!imageVersion(pathToHeliosFile, imageInfos, 16))
+    {
+        imageInfos[0] = '\0';
+    }
 }
 
 void setProgressCallback(HeliosProgressCallback callback, void *pObj)
@@ -72,8 +100,9 @@ void setProgressCallback(HeliosProgressCallback callback, void *pObj)
 void getUpdateSteps(const char *imageName, unsigned int *pProgressSteps, unsigned int maxNumSteps, unsigned int *pNumSteps)
 {
     unsigned int i;
-    unsigned int count = sizeof(updateSteps) / sizeof(updateSteps[0]);
-    (void)imageName;
+    char version[16];
+    /* an image is erased, written and verified; a file that is no image needs no step */
+    unsigned int count = imageVersion(imageName, version, sizeof(version)) ? sizeof(updateSteps) / sizeof(updateSteps[0]) : 0;
     if (count > maxNumSteps)
     {
         count = maxNumSteps;
