@@ -2,6 +2,8 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.Overlay.Protocol
 {
     /// <summary>
     /// ushort request codes for overlay operations.
+    /// Unnumbered members continue the count: UploadOverlayCfm is 2, ReadChecksumReq 3 and
+    /// ReadChecksumCfm 4.
     /// </summary>
     public enum OverlayRequest : ushort
     {
@@ -12,6 +14,8 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.Overlay.Protocol
         FlushCaches = 0x05,
 
         UploadOverlayReq = UploadOverlay,
+        UploadOverlayCfm,
         ReadChecksumReq = ReadChecksum,
+        ReadChecksumCfm,
     }
 }
