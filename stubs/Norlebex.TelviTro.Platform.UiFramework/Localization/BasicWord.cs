@@ -4,12 +4,7 @@ namespace Norlebex.TelviTro.Platform.UiFramework.Localization
     public enum BasicWord
     {
         Back,
-        Next,
         Continue,
-        Finish,
-        Cancel,
-        Close,
-        Ok,
-        Retry
+        Cancel
     }
 }
