@@ -47,15 +47,16 @@ namespace Norlebex.Chinook.UiFramework.Common
 
             /// <summary>
             /// Settable for two-way binding; a selection the view sends while the range is being
-            /// updated (e.g. cleared when its items were replaced) is ignored.
+            /// updated, or a cleared one (a list clears its selection when it loses its items, as
+            /// when its page is left), is ignored.
             /// </summary>
             public T CurrentItem
             {
                 get { return _currentItem; }
                 set
                 {
-                    if (_updatingState.IsUpdating || ReferenceEquals(_currentItem, value)) return;
-                    if (value != null && !_items.Contains(value)) return;
+                    if (_updatingState.IsUpdating || value == null || ReferenceEquals(_currentItem, value)) return;
+                    if (!_items.Contains(value)) return;
                     SetCurrentItem(value);
                 }
             }
