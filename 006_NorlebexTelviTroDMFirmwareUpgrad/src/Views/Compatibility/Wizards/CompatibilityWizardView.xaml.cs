@@ -1,4 +1,6 @@
+using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Documents;
 using Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Compatibility.Workflows;
 
 namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.UserInterface.Views.Compatibility.Wizards
@@ -27,6 +29,20 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.UserInterface.Views.Compatibili
             DataContext = wizard;
 
             InitializeComponent();
+        }
+
+        /// <summary>
+        ///     Adds one paragraph per device (product, serial number, state, new firmware version) to the
+        ///     finish page's summary, so that copying and printing the document carry them.
+        /// </summary>
+        private void OnSummaryLoaded(object sender, RoutedEventArgs e)
+        {
+            var document = ((FlowDocumentScrollViewer)sender).Document;
+            foreach (var device in ((ICompatibilityWizard)DataContext).DeviceCollection)
+            {
+                document.Blocks.Add(new Paragraph(new Run(string.Format("{0} {1}: {2} {3}", device.Device.ProductName,
+                    device.Device.DisplayedSerialNumber, device.UpgradeInfo.DeviceUpgradeState, device.UpgradeInfo.NewFirmwareVersion))));
+            }
         }
     }
 }
