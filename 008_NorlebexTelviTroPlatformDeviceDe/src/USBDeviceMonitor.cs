@@ -271,10 +271,11 @@ namespace Norlebex.TelviTro.Platform.Device.Devices
             rebooting = true;
             try
             {
-                // A Helios application only reboots normally over WAPLink: the Helios helper of its
-                // platform generation, which talks to the device itself, brings it into its bootloader.
-                bool ordered = toBootloader && device is HeliosDevice helios
-                    ? new HeliosEngine(helios.platformGeneration).rebootInBootloader() == HeliosEngineReturnCode.HE_OK
+                // A Helios application only reboots normally over WAPLink: the Helios helper, which
+                // talks to the device itself, brings it into its bootloader. The generation-2 helper
+                // does so for every platform generation (the firmware to come, and so its helper, is not known here).
+                bool ordered = toBootloader && device is HeliosDevice
+                    ? new HeliosEngine(2).rebootInBootloader() == HeliosEngineReturnCode.HE_OK
                     : rebootDevice.RebootInMode(rebootMode);
                 if (!ordered)
                 {

@@ -1,6 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using Norlebex.TelviTro.DeviceStandIn;
+using Norlebex.TelviTro.Platform.Device.Devices;
+using Norlebex.TelviTro.Platform.Device.Interface;
+using Norlebex.TelviTro.Platform.Device.Interface.Classes;
 using Norlebex.TelviTro.Platform.Tasks.Device;
 using Xunit;
 
@@ -55,6 +59,21 @@ namespace Norlebex.TelviTro.Tests.Devices
                 Assert.Equal("1.3.0", upgraded.FirmwareVersion.ToString());
                 Assert.Equal("Rossi", host.Accessor.ReadDataFromUsbDevice(upgraded).ClientName);
                 Assert.Equal(100u, progress.Last());
+            }
+        }
+
+        [Fact]
+        public void RebootsACovertCOfPlatformGenerationThreeIntoItsBootloader()
+        {
+            using (DeviceJobsHost host = new DeviceJobsHost())
+            {
+                new HeliosAccessory(1072, 0x0206, 0x0F07, "Roger Covert C", 0x4004, "RC7777", new System.Version(1, 1, 0)).Plug();
+                host.DetectUsbDevices(1);
+                IElrotoDevice covert = USBDeviceMonitor.Devices.Single();
+                StringBuilder error = new StringBuilder();
+
+                Assert.True(USBDeviceMonitor.GetInstance().RebootDevice(ref covert, RebootType.Bootloader, ref error), error.ToString());
+                Assert.IsAssignableFrom<IBootloaderBaseClass>(covert);
             }
         }
 
