@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 using Norlebex.TelviTro.DeviceStandIn;
-using Norlebex.TelviTro.Platform.Device.Devices;
-using Norlebex.TelviTro.Platform.Device.Interface;
-using Norlebex.TelviTro.Platform.Device.Interface.Classes;
 using Norlebex.TelviTro.Platform.Tasks.Device;
 using Xunit;
 
@@ -63,17 +59,19 @@ namespace Norlebex.TelviTro.Tests.Devices
         }
 
         [Fact]
-        public void RebootsACovertCOfPlatformGenerationThreeIntoItsBootloader()
+        public void InstallsTheCovertCFirmwareWhoseImageIsKeyedByItsAccessoryType()
         {
             using (DeviceJobsHost host = new DeviceJobsHost())
             {
-                new HeliosAccessory(1072, 0x0206, 0x0F07, "Roger Covert C", 0x4004, "RC7777", new System.Version(1, 1, 0)).Plug();
-                host.DetectUsbDevices(1);
-                IElrotoDevice covert = USBDeviceMonitor.Devices.Single();
-                StringBuilder error = new StringBuilder();
+                HeliosAccessory covert = new HeliosAccessory(1072, 0x0206, 0x0F07, "Roger Covert C", 0x4004, "RC7777", new System.Version(1, 1, 0));
+                covert.SetItem(2048, "Roger Covert C");
+                covert.Plug();
+                IDevice device = host.DetectUsbDevices(1).Single();
 
-                Assert.True(USBDeviceMonitor.GetInstance().RebootDevice(ref covert, RebootType.Bootloader, ref error), error.ToString());
-                Assert.IsAssignableFrom<IBootloaderBaseClass>(covert);
+                Firmware firmware = host.Firmware.GetValidFirmwares(device).Single(f => f.Version.ToString() == "1.2.0");
+                host.Firmware.InstallFirmware(device, firmware, (percent, message) => { });
+
+                Assert.Equal("1.2.0", host.DetectUsbDevices(1, false).Single().FirmwareVersion.ToString());
             }
         }
 

@@ -100,7 +100,7 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Classes
         CIC_DSP = 0x1019,
         CLIP_ON_MICROPHONE = 0x101A,
         Compilot = 0x101B,
-        CovertC = 0x101C,
+        CovertC = Bond007, // the same accessory type number, under the Covert's own name
         CROS5 = 0x101D,
         CROS6 = 0x101E,
         Deaf = 0x101F,
