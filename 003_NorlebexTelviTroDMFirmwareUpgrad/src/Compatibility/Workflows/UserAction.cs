@@ -10,7 +10,6 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Compatibili
     {
         Cancel = 0,
         Continue,
-        Back,
-        Exit = Cancel
+        Back
     }
 }

@@ -4,7 +4,7 @@ using Norlebex.General.Presentation.Workflows;
 namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Compatibility.Workflows.Stages
 {
     /// <summary>
-    /// Exit ends the workflow as cancelled; Continue moves on to device connection.
+    /// Cancel ends the workflow as cancelled; Continue moves on to device connection.
     /// </summary>
     public class RogerStage : StageBase
     {
@@ -14,7 +14,7 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.Compatibili
 
             switch (userAction)
             {
-                case UserAction.Exit:
+                case UserAction.Cancel:
                     return Context.FinishWorkflow(WorkflowResult.Cancel);
                 case UserAction.Continue:
                     return Context.MoveToStage(EngineStage.Connection);
