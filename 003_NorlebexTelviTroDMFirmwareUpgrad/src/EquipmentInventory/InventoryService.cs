@@ -535,8 +535,10 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.EquipmentIn
             {
                 if (Context.DoAskSaveChanges() == WorkflowResult.Successful)
                 {
-                    Context.DoOpenInventory(preselectedFile);
-                    TransitionTo<OpenedNotModifiedState>();
+                    if (Context.DoOpenInventory(preselectedFile) == WorkflowResult.Successful)
+                    {
+                        TransitionTo<OpenedNotModifiedState>();
+                    }
                 }
             }
         }

@@ -78,7 +78,13 @@ namespace Norlebex.TelviTro.Tests.Jobs
                 host.User.FileToOpen = NotAnInventory();
                 JobsHost.Press(inventory.OpenInventoryCommand);
                 Assert.Equal(xls.FullName, inventory.AssociatedFile.FullName);
-                Assert.Equal(new[] { "Open", "Open", "FormatMismatch" }, host.User.Seen);
+                // an edit declined at the save prompt stays pending when the open is then canceled
+                AddByHand(inventory, "Roger Pen", "9012EF");
+                host.User.SaveChanges = UserResponse.No;
+                host.User.FileToOpen = null;
+                JobsHost.Press(inventory.OpenInventoryCommand);
+                Assert.True(inventory.HasUnsavedChanges);
+                Assert.Equal(new[] { "Open", "Open", "FormatMismatch", "SavePendingChanges", "Open" }, host.User.Seen);
                 host.Resolve<IInventoryRepository>().CloseInventory();
             }
         }
