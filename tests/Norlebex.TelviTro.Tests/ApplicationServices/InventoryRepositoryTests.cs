@@ -27,7 +27,8 @@ namespace Norlebex.TelviTro.Tests.ApplicationServices
         {
             var file = new FileInfo(Path.Combine(_folder.FullName, "custom.xls"));
             var titles = SheetProjection.RequiredColumnDisplayNames.Reverse().Concat(new[] { "Room" }).ToArray();
-            WriteSheet(file, titles, titles.Select(t => t == "Serial Number" ? "SN-7" : t == "Room" ? "B12" : "").ToArray());
+            // the serial number cell holds a formula, whose result is the text read
+            WriteSheet(file, titles, titles.Select(t => t == "Serial Number" ? "=\"SN-\"&7" : t == "Room" ? "B12" : "").ToArray());
 
             var repository = NewRepository();
             var loaded = repository.LoadInventory(file);
@@ -50,8 +51,16 @@ namespace Norlebex.TelviTro.Tests.ApplicationServices
             for (var i = 0; i < titles.Length; i++)
             {
                 titleRow.CreateCell(i).SetCellValue(titles[i]);
-                valueRow.CreateCell(i).SetCellValue(values[i]);
+                if (values[i].StartsWith("="))
+                {
+                    valueRow.CreateCell(i).SetCellFormula(values[i].Substring(1));
+                }
+                else
+                {
+                    valueRow.CreateCell(i).SetCellValue(values[i]);
+                }
             }
+            HSSFFormulaEvaluator.EvaluateAllFormulaCells(workbook);
             using (var stream = file.Create())
             {
                 workbook.Write(stream);

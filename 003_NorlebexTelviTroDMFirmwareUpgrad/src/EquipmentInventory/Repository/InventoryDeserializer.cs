@@ -131,7 +131,7 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.EquipmentIn
                 return "";
             }
 
-            switch (cell.CellType)
+            switch (cell.CellType == CellType.Formula ? cell.CachedFormulaResultType : cell.CellType)
             {
                 // Numbers and booleans are formatted with the current culture, so the same file
                 // can give different text on differently configured machines.
@@ -145,8 +145,9 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.EquipmentIn
 
         private static DateTime? GetCellValueAsDate(ICell cell)
         {
-            // Dates are only accepted from numeric cells; date text stays null.
-            if (cell == null || cell.CellType != CellType.Numeric)
+            // Dates are only accepted from numeric cells and formulas with a numeric result; date text
+            // stays null.
+            if (cell == null || (cell.CellType == CellType.Formula ? cell.CachedFormulaResultType : cell.CellType) != CellType.Numeric)
             {
                 return null;
             }
