@@ -182,6 +182,12 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.ReadData.Wo
 
 		protected override ProcessResult ProcessCurrentStage()
 		{
+			// A cancel request applies to one detection only; clear it once that detection is over.
+			if (CurrentStage != EngineStage.Detect && _detectInfo.IsCancelDetectionRequested)
+			{
+				_detectInfo.IsCancelDetectionRequested = false;
+				_cancelDetectionCommand.RaiseCanExecuteChanged();
+			}
 			// Each stage returns the next step through the context; Unwrap turns that into the
 			// base engine's result type.
 			return _stages[CurrentStage].Process(this).Unwrap<ProcessResult>();
