@@ -233,9 +233,9 @@ namespace Norlebex.Chinook.UserInterface.Controls
             // dividing by zero.
             if (Math.Abs(this.Maximum - this.Minimum) > 0)
             {
-                // Scales by the range width without subtracting Minimum, e.g. range 0..200 with
-                // value 50 gives 25; range 50..150 with value 100 gives 100.
-                result = (100 / Math.Abs(this.Maximum - this.Minimum)) * TimerDependentValue;
+                // Scales the offset from Minimum by the range width, e.g. range 0..200 with
+                // value 50 gives 25; range 50..150 with value 100 gives 50.
+                result = (100 / Math.Abs(this.Maximum - this.Minimum)) * (TimerDependentValue - this.Minimum);
             }
 
             // Clamped to 0..100 and rounded to one decimal, e.g. 33.333 shows as 33.3.
