@@ -107,9 +107,9 @@ namespace Norlebex.Chinook.UserInterface.Controls.Windows
         {
             get
             {
-                // Read before the native window exists, WindowInteropHelper gives IntPtr.Zero, and
-                // that zero would then be cached and returned for good.
-                if (!_handle.HasValue)
+                // Read before the native window exists, WindowInteropHelper gives IntPtr.Zero, so
+                // a cached zero is read again until the real handle is available.
+                if (!_handle.HasValue || _handle.Value == IntPtr.Zero)
                 {
                     _handle = new WindowInteropHelper(this).Handle;
                 }
