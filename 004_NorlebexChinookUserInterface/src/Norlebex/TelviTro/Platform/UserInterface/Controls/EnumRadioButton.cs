@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -25,10 +24,9 @@ namespace Norlebex.TelviTro.Platform.UserInterface.Controls
 
         public EnumRadioButton()
         {
-            // IsChecked belongs to ToggleButton, so the change handler is attached through a
-            // property descriptor rather than through this class's property metadata.
-            var descriptor = DependencyPropertyDescriptor.FromProperty(IsCheckedProperty, typeof(RadioButton));
-            descriptor.AddValueChanged(this, OnIsCheckedChanged);
+            // IsChecked belongs to ToggleButton, so the change handler is attached through the
+            // Checked event rather than through this class's property metadata.
+            Checked += OnIsCheckedChanged;
         }
 
         /// <summary>The enum value that this radio button instance represents.</summary>
