@@ -21,6 +21,7 @@ namespace Norlebex.TelviTro.Platform.Library.Presentation.Controls.Notifications
         public Notification()
         {
             _contents = new ObservableCollection<NotificationContent>();
+            OriginalType = Type;
             // Subscribed before any item can be added, so items supplied from XAML also become
             // logical children.
             _contents.CollectionChanged += OnContentsCollectionChanged;
