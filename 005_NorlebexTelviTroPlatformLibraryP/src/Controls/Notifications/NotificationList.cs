@@ -270,6 +270,7 @@ namespace Norlebex.TelviTro.Platform.Library.Presentation.Controls.Notifications
 		{
 			if (!_notifications.Any(t => t.IsActive))
 			{
+				MostImportantType = IndicatorType.Checked;
 				return;
 			}
 
