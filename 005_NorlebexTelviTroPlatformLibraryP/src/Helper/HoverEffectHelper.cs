@@ -374,7 +374,7 @@ namespace Norlebex.TelviTro.Platform.Library.Presentation.Helper
 
             // After a release over the button, the hover colour is applied again without fading,
             // since a running animation would otherwise leave the wrong colour.
-            if (buttonBase.IsMouseDirectlyOver && !buttonBase.IsPressed)
+            if (buttonBase.IsMouseOver && !buttonBase.IsPressed)
             {
                 // Removing IsMouseOver animation (if running) and restore background brush
                 PlayHoverInStoryboard(buttonBase, false);
