@@ -1,8 +1,10 @@
 using System;
+using System.ComponentModel;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using System.Windows.Threading;
 
 namespace Norlebex.TelviTro.Platform.Library.Presentation.Helper
 {
@@ -87,12 +89,29 @@ namespace Norlebex.TelviTro.Platform.Library.Presentation.Helper
             if ((bool)e.OldValue)
             {
                 textBlock.SizeChanged -= TextBlock_SizeChanged;
+                DependencyPropertyDescriptor.FromProperty(TextBlock.TextProperty, typeof(TextBlock))
+                    .RemoveValueChanged(textBlock, TextBlock_TextChanged);
             }
 
             if ((bool)e.NewValue)
             {
                 textBlock.SizeChanged += TextBlock_SizeChanged;
+                DependencyPropertyDescriptor.FromProperty(TextBlock.TextProperty, typeof(TextBlock))
+                    .AddValueChanged(textBlock, TextBlock_TextChanged);
             }
+        }
+
+        private static void TextBlock_TextChanged(object sender, EventArgs e)
+        {
+            var textBlock = sender as TextBlock;
+            if (textBlock == null)
+            {
+                return;
+            }
+
+            textBlock.Dispatcher.BeginInvoke(
+                DispatcherPriority.Loaded,
+                new Action(() => TextBlock_SizeChanged(textBlock, null)));
         }
 
         private static void TextBlock_SizeChanged(object sender, SizeChangedEventArgs e)
