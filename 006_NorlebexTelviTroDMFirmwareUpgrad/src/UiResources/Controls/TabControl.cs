@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Windows;
@@ -33,6 +34,7 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.UserInterface.UiResources.Contr
                                         new FrameworkPropertyMetadata((double) 0.0));
 
         private readonly ObservableCollection<FrameworkElement> _additionalLogicalChildren;
+        private readonly List<object> _attachedLogicalChildren = new List<object>();
 
         public TabControl()
         {
@@ -103,7 +105,7 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.UserInterface.UiResources.Contr
         }
 
         /// <summary>
-        /// Only Add and Remove change the logical tree. Other collection actions are ignored here.
+        /// Only Add, Remove and Reset change the logical tree. Other collection actions are ignored here.
         /// </summary>
         private void OnAdditionalLogicalChildrenChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
@@ -113,12 +115,26 @@ namespace Norlebex.TelviTro.DMFirmwareUpgradeApp.UserInterface.UiResources.Contr
                     foreach (var addedItem in e.NewItems)
                     {
                         AddLogicalChild(addedItem);
+                        _attachedLogicalChildren.Add(addedItem);
                     }
                     break;
                 case NotifyCollectionChangedAction.Remove:
                     foreach (var removedItem in e.OldItems)
                     {
                         RemoveLogicalChild(removedItem);
+                        _attachedLogicalChildren.Remove(removedItem);
+                    }
+                    break;
+                case NotifyCollectionChangedAction.Reset:
+                    foreach (var attachedItem in _attachedLogicalChildren)
+                    {
+                        RemoveLogicalChild(attachedItem);
+                    }
+                    _attachedLogicalChildren.Clear();
+                    foreach (var currentItem in _additionalLogicalChildren)
+                    {
+                        AddLogicalChild(currentItem);
+                        _attachedLogicalChildren.Add(currentItem);
                     }
                     break;
             }
