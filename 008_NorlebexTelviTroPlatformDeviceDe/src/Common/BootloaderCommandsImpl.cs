@@ -884,9 +884,8 @@ namespace Norlebex.TelviTro.Platform.Device.Devices.Common
 
                 // set the writeMemoryExtReq packet
                 packet.StartAddress = startAddress;
-                // The count sent here is the total still remaining, not the size of this chunk,
-                // the same as in WriteMemoryV2.
-                packet.Count = total;
+                // The count sent here is the size of this chunk, the same as in WriteFirmwareV3.
+                packet.Count = spaceThisTime;
 
                 // now set the actual data
                 Array.Copy(data, actual, packet.GetReportData(), payloadStart, spaceThisTime);
