@@ -244,6 +244,10 @@ namespace Norlebex.TelviTro.Platform.Device.Devices.Helios
                             {
                                 item.Value = new string('\0', item.Length);
                             }
+                            else if (valueType.IsArray)
+                            {
+                                item.Value = Array.CreateInstance(valueType.GetElementType(), ((Array)item.Value).Length);
+                            }
                             else
                             {
                                 item.Value = Convert.ChangeType(0, valueType);
@@ -310,6 +314,10 @@ namespace Norlebex.TelviTro.Platform.Device.Devices.Helios
                                 else if (valueType.FullName == "System.String")
                                 {
                                     item.Value = new string('\0', item.Length);
+                                }
+                                else if (valueType.IsArray)
+                                {
+                                    item.Value = Array.CreateInstance(valueType.GetElementType(), ((Array)item.Value).Length);
                                 }
                                 else
                                 {
