@@ -98,9 +98,13 @@ namespace Norlebex.TelviTro.Platform.Device.Devices.Helios
             }
             catch (DllNotFoundException)
             {
+                wrapperObj_gen1 = null;
+                wrapperObj_gen2 = null;
             }
             catch (Exception)
             {
+                wrapperObj_gen1 = null;
+                wrapperObj_gen2 = null;
             }
 
         }
@@ -457,7 +461,7 @@ namespace Norlebex.TelviTro.Platform.Device.Devices.Helios
             {
                 if (pathToHeliosFile.Length > 0)
                 {
-                    StringBuilder localInfos = new StringBuilder();
+                    StringBuilder localInfos = new StringBuilder(65535);
                     StringBuilder localPath = new StringBuilder(pathToHeliosFile);
                     if (wrapperObj_gen1 != null)
                     {
@@ -612,7 +616,7 @@ namespace Norlebex.TelviTro.Platform.Device.Devices.Helios
                     {
                         unsafe
                         {
-                           HeliosEngineDllWrapper_gen1.getUpdateSteps(new StringBuilder(pathToHeliosFile), returnedProgressStates, (uint)returnedProgressStates.Length, &returnLength);
+                           HeliosEngineDllWrapper_gen2.getUpdateSteps(new StringBuilder(pathToHeliosFile), returnedProgressStates, (uint)returnedProgressStates.Length, &returnLength);
                         }
                         UInt32[] localArray = new UInt32[returnLength];
                         Array.Copy(returnedProgressStates, localArray, returnLength);
