@@ -27,9 +27,9 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Proto
         {
             Command = BootloaderCommand.FillWriteBufferReq;
             Size = size;
-            // The Buffer getter returns a fresh array and is not the packet storage, so this copy
-            // never reaches the report data.
-            Array.Copy(buffer, 0, Buffer, 0, size);
+            // The Buffer getter returns a fresh array and is not the packet storage, so the chunk
+            // is copied into the report data, after the report id byte.
+            Array.Copy(buffer, 0, GetReportData(), (short)FieldOffset.Buffer + 1, size);
         }
 
         public static uint DataOffset
@@ -57,8 +57,8 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Proto
             {
                 Byte[] b = null;
                     b = new Byte[Size];
-                // Reads from offset 0, which is the command byte, not from FieldOffset.Buffer.
-                GetBytes((short)HeaderFieldOffset.Data, b);
+                // Reads from FieldOffset.Buffer, past the command byte and the size.
+                GetBytes((short)FieldOffset.Buffer, b);
                 return b;
             }
             set
