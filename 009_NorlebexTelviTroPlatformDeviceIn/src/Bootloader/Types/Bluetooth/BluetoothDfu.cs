@@ -879,10 +879,11 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Types
                         }
                     }
                     break;
-                // A BCSP message means the chip already speaks BCSP, so the link handshake starts
-                // straight away.
+                // A BCSP message means the chip already speaks BCSP, so in update mode the link
+                // handshake starts straight away.
                 case BluetoothMessageType.BLUETOOTH_MSG_BCSP:
-                    SetNextState(DfuState.DFU_STATE_LINK_SHY);
+                    if (!modeGetVersion)
+                        SetNextState(DfuState.DFU_STATE_LINK_SHY);
                     break;
                 default:
                     throw new BluetoothException("Invalid msg");
