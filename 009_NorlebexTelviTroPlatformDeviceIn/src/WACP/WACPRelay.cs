@@ -352,7 +352,7 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP {
 			// When the answer is not a monitoring confirmation, it is read again as an error
 			// confirmation. The status is kept only when the error confirmation's third byte is
 			// 41. If the answer is neither type, errMsgCfm is null. If it is an error
-			// confirmation, msgCfm stays null for the field reads below.
+			// confirmation, an empty MonitoringInfos is returned with that error code.
 			if (msgCfm == null) {
 				var errMsgCfm = ToWACPMessageCfm(recvMsg.ToList<byte>()) as ErrorWACPCfm;
 
@@ -361,6 +361,7 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP {
 				} else {
 					errorCode = 0;
 				}
+				return new MonitoringInfos();
 			} else {
 				errorCode = 0;
 			}
@@ -439,8 +440,8 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP {
 
 			// Parsing answer
 			var msgCfm = ToWACPMessageCfm(recvMsg.ToList<byte>()) as ExtMonitoringWACPCfm;
-			// Same error-confirmation fallback as Monitoring, with byte 2 compared to 43. A
-			// non-extended answer leaves msgCfm null for the reads below.
+			// Same error-confirmation fallback as Monitoring, with byte 2 compared to 43. An
+			// error confirmation returns an empty ExtMonitoringInfos.
 			if (msgCfm == null) {
 				var errMsgCfm = ToWACPMessageCfm(recvMsg.ToList<byte>()) as ErrorWACPCfm;
 
@@ -449,6 +450,7 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP {
 				} else {
 					errorCode = 0;
 				}
+				return new ExtMonitoringInfos();
 			} else {
 				errorCode = 0;
 			}
