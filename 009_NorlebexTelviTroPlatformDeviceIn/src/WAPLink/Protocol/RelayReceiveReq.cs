@@ -11,10 +11,10 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Protocol
         {
             Command = 16,
             /// <summary>
-            /// The length field sits at offset 32 rather than right after the command byte at 17,
-            /// so it is not adjacent to the command.
+            /// The length field sits at offset 17, right after the command byte,
+            /// so it is adjacent to the command.
             /// </summary>
-            ReceiveLength = 32,
+            ReceiveLength = 17,
         }
 
         private enum FieldSize : short
