@@ -944,7 +944,7 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WFU
             UInt32 nbTotalOfPipelinedWriteRetries = 0;
             UInt32 nbTotalOfPipelinedRetriesOnCfm = 0;
 
-            if (binary == null || binary.Length == 1 || startAddress <= 1 || targetedCheckSum == 0)
+            if (binary == null || binary.Length < 4 || startAddress <= 1 || targetedCheckSum == 0)
             {
                 throw new Exception("Invalid parameters passed to the Upgrade fonction!");
             }
