@@ -698,14 +698,35 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
                         else
                         {
                             // The receiver answered over WACP, so real serial and firmware data
-                            // are available. The relay is always named "Service inspiro" on this
-                            // path, whatever its version or IsISRU result, and the receiver is
-                            // flagged as not needing WFU status (false, null statusInfo).
+                            // are available. The relay is named as on the other paths, and the
+                            // receiver is flagged as not needing WFU status (false, null statusInfo).
                             MonitoringInfos infos = manager.DMReceiverInfos;
+                            var productName = GetProductName(elrotoDevice.AccessoryInfo.DeviceType);
+                            bool isService;
+                            if (elrotoDevice.AccessoryInfo.DeviceType == 0x45)
+                            {
+                                try
+                                {
+                                    isService = elrotoDevice.IsISRU();
+                                }
+                                catch
+                                {
+                                    isService = false;
+                                }
+                            }
+                            else
+                            {
+                                isService = false;
+                            }
                             return new Device(infos.DeviceType, infos.InternalID,
                                 GetProductName(infos.DeviceType), infos.DisplaySerialNumber,
                                 new FirmwareVersion(infos.FirmwareVersion), DefaultBatteryStatus, true,
-                                new Device(elrotoDevice.AccessoryInfo.DeviceType, elrotoDevice.Id, "Service inspiro",
+                                new Device(elrotoDevice.AccessoryInfo.DeviceType, elrotoDevice.Id,
+                                    elrotoDevice.AccessoryInfo.VersionMajor >= 4
+                                        ? isService
+                                            ? "Service inspiro"
+                                            : productName
+                                        : productName,
                                     elrotoDevice.AccessoryInfo.DeviceSerialNumber,
                                     new FirmwareVersion(
                                         (uint)elrotoDevice.AccessoryInfo.VersionMajor,
