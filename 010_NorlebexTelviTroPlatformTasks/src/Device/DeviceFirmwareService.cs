@@ -183,6 +183,8 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
             bool bObsolete = false;
             InternalID = device.Id;
             string[] firmwares = GetFirmwaresSupportedDuringAUtomaticFWUpdate(device, ref bObsolete);
+            if (firmwares == null)
+                return null;
             // Opens the firmware database stream for the duration of the selection.
             using (Database.GetStream(Database.FirmwareExceptionList_FileName, false))
             {
