@@ -360,7 +360,12 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device.Managers.DMDevices {
             string[] srcVersion = version.Split('.');
             
             // split device version
-            string[] targetVersion = DMReceiverInfos.FirmwareVersion.Split('.');
+            MonitoringInfos receiverInfos = DMReceiverInfos;
+            if (receiverInfos == null)
+            {
+                return -2;
+            }
+            string[] targetVersion = receiverInfos.FirmwareVersion.Split('.');
             
             // Despite the names, vers* hold the given version and srcVers* the receiver's one,
             // which gives the documented sign: given 2.1.0 against receiver 2.0.9 returns 1.
@@ -385,7 +390,7 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device.Managers.DMDevices {
             catch (OverflowException)
             {
                 // Overflow, non-numeric text, or fewer than three parts all map to -2. A null
-                // version or a null monitoring result throws before this point.
+                // version throws before this point; a null monitoring result returns -2 earlier.
                 return -2;
             }
             catch (FormatException)
