@@ -513,8 +513,8 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device.Managers.DMDevices
                                               bPatchForRestorePaddingNeedsToBeAppliedAtTheEnd))
                         {
 
-                            // If patch has reduced the number of pages, create a backup o data to restore and resolve the issue else the restore will staill fail.
-                            if (dbToRestore[0].MaxPages < maxPagesBeforeProcessing)
+                            // If patch has reduced the number of pages or a page length, create a backup o data to restore and resolve the issue else the restore will staill fail.
+                            if (dbToRestore[0].MaxPages < maxPagesBeforeProcessing || bPatchForSuppDataRemovingNeedsToBeApplied)
                             {
                                 PageInfos[] dbToRestore3 = new PageInfos[dbToRestore[0].MaxPages];
                                 for (int indexPage3 = 0; indexPage3 < dbToRestore[0].MaxPages; indexPage3++)
@@ -904,13 +904,12 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device.Managers.DMDevices
                 }
 
                 // The last page is widened to the first page's length and the new tail is filled
-                // with 0xFF. The fill starts one byte early, so the last original byte is
-                // overwritten with 0xFF too. A last page longer than the first cannot be reshaped
-                // and is refused.
+                // with 0xFF. The fill starts after the last original byte, which is kept. A last
+                // page longer than the first cannot be reshaped and is refused.
                 if (capturedPages[capturedPages[0].MaxPages - 1].PageLen < capturedPages[0].PageLen)
                 {
                     Array.Resize(ref capturedPages[capturedPages[0].MaxPages - 1].PageData, capturedPages[0].PageLen);
-                    for (int index = capturedPages[capturedPages[0].MaxPages - 1].PageLen - 1; index < capturedPages[0].PageLen; index++)
+                    for (int index = capturedPages[capturedPages[0].MaxPages - 1].PageLen; index < capturedPages[0].PageLen; index++)
                     {
                         capturedPages[capturedPages[0].MaxPages - 1].PageData[index] = 0xFF;
                     }
