@@ -270,10 +270,10 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device.Managers.USBDevices {
 
                 ConfigItem prodName = configDevice.ReadData(0x800);
 
-                // Unlike GetDeviceAvailableItems, a non-empty product name selects the device type
-                // filter alone, while an empty name adds the nameInFW filter. A null prodName
+                // Like GetDeviceAvailableItems, a non-empty product name adds the nameInFW filter,
+                // while an empty name selects the device type filter alone. A null prodName
                 // throws and ends in the catch.
-                if (prodName.Length > 0) {
+                if (prodName.Length == 0) {
                     using (Stream stream = Database.GetStream(Database.LayoutReadAllInformations_FileName, false)) {
                         IEnumerable<XElement> prodTree = XDocument.Load(stream).Root.Descendants("Product").Where(query => Convert.ToUInt16(query.Attribute("id").Value) == wapLinkDevice.AccessoryInfo.DeviceType);
                         string tooltip = string.Empty;
@@ -526,10 +526,9 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device.Managers.USBDevices {
                     if (i < dataLength) {
                         values[i] = byteArray[i].ToString();
                     } else {
-                        // The running value of the last slot goes back through Int16, so a folded
-                        // value above 32767 throws. A dataLength larger than the byte count leaves
-                        // the trailing slots null.
-                        int convertedVal = Convert.ToInt16(values[dataLength - 1], CultureInfo.InvariantCulture) * 256 + byteArray[i];
+                        // The running value of the last slot goes back through Int64. A dataLength
+                        // larger than the byte count leaves the trailing slots null.
+                        long convertedVal = Convert.ToInt64(values[dataLength - 1], CultureInfo.InvariantCulture) * 256 + byteArray[i];
                         values[dataLength - 1] = convertedVal.ToString();
                     }
                 }
