@@ -98,7 +98,7 @@ namespace Norlebex.TelviTro.Platform.Tasks
 
         protected override void OnStart()
         {
-            t = new Thread(Run);
+            t = new Thread(ErrorOnException(Run));
             t.Start();
         }
 

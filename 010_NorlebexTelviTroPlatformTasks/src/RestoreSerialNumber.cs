@@ -61,7 +61,7 @@ namespace Norlebex.TelviTro.Platform.Tasks
     {
       // The write runs on its own thread, so Start returns at once. Callers see the outcome only
       // through Status changes, which are raised from this thread.
-      Thread t = new Thread(Run);
+      Thread t = new Thread(ErrorOnException(Run));
       t.Start();
     }
 

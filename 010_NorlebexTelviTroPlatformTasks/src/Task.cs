@@ -1,6 +1,7 @@
 #region using statements
 
 using System;
+using System.Threading;
 using System.Windows.Forms;
 
 #endregion
@@ -306,6 +307,25 @@ namespace Norlebex.TelviTro.Platform.Tasks
     /// Takes actions when the task should start.
     /// </summary>
     protected abstract void OnStart();
+
+    /// <summary>
+    /// Wraps the work that a task runs on a thread of its own, so that an exception thrown there,
+    /// such as a device I/O error, ends the task with Error instead of ending the process.
+    /// </summary>
+    protected ThreadStart ErrorOnException(ThreadStart run)
+    {
+      return () =>
+      {
+        try
+        {
+          run();
+        }
+        catch (Exception)
+        {
+          Status = TaskStatus.Error;
+        }
+      };
+    }
 
     /// <summary>
     /// Takes actions when the task should reset.

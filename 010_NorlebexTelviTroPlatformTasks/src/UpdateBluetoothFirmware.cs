@@ -94,7 +94,7 @@ namespace Norlebex.TelviTro.Platform.Tasks
 
     protected override void OnStart()
     {
-      Thread t = new Thread(Run);
+      Thread t = new Thread(ErrorOnException(Run));
       t.Start();
     }
 

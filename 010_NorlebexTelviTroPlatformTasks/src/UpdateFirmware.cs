@@ -61,7 +61,7 @@ namespace Norlebex.TelviTro.Platform.Tasks
     /// </summary>
     protected override void OnStart()
     {
-      Thread t = new Thread(Run);
+      Thread t = new Thread(ErrorOnException(Run));
       t.Start();
     }
 
