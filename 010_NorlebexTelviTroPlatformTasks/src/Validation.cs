@@ -255,22 +255,20 @@ namespace Norlebex.TelviTro.Platform.Tasks
                     else
                     {
                         
-                        // Without an ini file the picker text is handed on as it stands, with no
-                        // existence or checksum check; empty text fails with the default
-                        // "Validation error" message.
+                        // Without an ini file the picker text is taken as the ini file and checked
+                        // below; empty text fails with the default "Validation error" message.
                         if (imageCtrl.Image.Length > 0)
                         {
-                            EnvWithGUI.FirmwareImage = new FileInfo(imageCtrl.Image);
-                            Status = TaskStatus.Completed;
+                            iniFileInfo = new FileInfo(imageCtrl.Image);
                         }
                         else
                         {
                             this.valid = false;
                             Status = TaskStatus.Error;
+                            // Returns before the final status block, so Status is set directly
+                            // here.
+                            return;
                         }
-                        // Returns before the final status block, so Status is set directly on both
-                        // paths above.
-                        return;
                     }
 
                     // File Info File Exist

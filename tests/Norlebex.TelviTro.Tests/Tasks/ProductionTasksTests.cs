@@ -63,9 +63,10 @@ namespace Norlebex.TelviTro.Tests.Tasks
         }
 
         [Theory]
-        [InlineData(false, "Validation successful")]
-        [InlineData(true, "Image file not valid: app.bin")]
-        public void ValidationChecksTheImagesTheIniFileLists(bool brokenImage, string statusString)
+        [InlineData(false, false, "Validation successful")]
+        [InlineData(true, false, "Image file not valid: app.bin")]
+        [InlineData(true, true, "Image file not valid: app.bin")]
+        public void ValidationChecksTheImagesTheIniFileLists(bool brokenImage, bool picked, string statusString)
         {
             using (TaskHost host = new TaskHost())
             {
@@ -73,8 +74,13 @@ namespace Norlebex.TelviTro.Tests.Tasks
                 FileInfo bluetooth = host.Image("bt.dfu", "bluetooth 1.3.0\n");
                 FileInfo ini = host.Text("link.ini", "[task01]\ntype=flashWrite\nfile=app.bin\noffset=65536\nversion=1.1.0\n"
                     + "[task02]\ntype=dfuWrite\nfile=bt.dfu\noffset=0\nversion=1.3.0\n");
-                Validation validation = new Validation(host.Headless);
-                validation.SetIniFile(ini.FullName);
+                // picked: no ini file is set, and the user picks it in the initialization file picker
+                GUIControlsSettings settings = new GUIControlsSettings { FirmwareFileName = ini.FullName, FirmwareFileNameHist = new StringCollection() };
+                Validation validation = picked ? new Validation(host, ref settings) : new Validation(host.Headless);
+                if (!picked)
+                {
+                    validation.SetIniFile(ini.FullName);
+                }
 
                 Assert.Equal(brokenImage ? TaskStatus.Error : TaskStatus.Completed, TaskHost.Run(validation));
                 Assert.Equal(statusString, validation.StatusString);
