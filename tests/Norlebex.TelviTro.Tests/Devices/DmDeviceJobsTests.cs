@@ -5,7 +5,7 @@ using Xunit;
 namespace Norlebex.TelviTro.Tests.Devices
 {
     /// <summary>
-    /// Job J3 (a wireless DM receiver reached through a DM relay) through the real device
+    /// Reading a wireless DM receiver reached through a DM relay, through the real device
     /// services, WACP relayed in WAPLink packets, on the simulated relay and receiver.
     /// </summary>
     [Collection("Devices")]

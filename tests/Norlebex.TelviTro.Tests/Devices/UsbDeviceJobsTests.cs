@@ -7,8 +7,8 @@ using Xunit;
 namespace Norlebex.TelviTro.Tests.Devices
 {
     /// <summary>
-    /// Jobs J2, J4 and J5 (USB devices) through the real device services down to HidDevice, on the
-    /// simulated accessories.
+    /// Reading, renaming and upgrading USB devices through the real device services down to
+    /// HidDevice, on the simulated accessories.
     /// </summary>
     [Collection("Devices")]
     public class UsbDeviceJobsTests

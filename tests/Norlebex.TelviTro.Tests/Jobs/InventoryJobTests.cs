@@ -12,7 +12,7 @@ using Xunit;
 namespace Norlebex.TelviTro.Tests.Jobs
 {
     /// <summary>
-    /// J9: the equipment inventory through the inventory service's commands (the ones its view
+    /// The equipment inventory through the inventory service's commands (the ones its view
     /// model wraps), pressed only when they are enabled.
     /// </summary>
     [Collection("Jobs")]

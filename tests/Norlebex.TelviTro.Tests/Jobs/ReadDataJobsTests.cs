@@ -8,7 +8,8 @@ using Xunit;
 namespace Norlebex.TelviTro.Tests.Jobs
 {
     /// <summary>
-    /// J2, J3 and J4 from the read data service's commands, the wizard driven through its commands.
+    /// Reading USB and DM devices and renaming their clients from the read data service's commands,
+    /// the wizard driven through its commands.
     /// </summary>
     [Collection("Jobs")]
     public class ReadDataJobsTests

@@ -17,8 +17,8 @@ using Xunit;
 namespace Norlebex.TelviTro.Tests.Jobs
 {
     /// <summary>
-    /// J1 (the FM Successware guard ViewController runs at start), J8 (overview), J12 (help tab
-    /// language) and J13 (menus), from the main screen the structurer builds.
+    /// The FM Successware guard (its ViewController runs at start), the overview, the help tab's
+    /// language and the menus, from the main screen the structurer builds.
     /// </summary>
     [Collection("Jobs")]
     public class StartupJobsTests

@@ -14,8 +14,8 @@ using UpgradeStage = Norlebex.TelviTro.DMFirmwareUpgradeApp.ApplicationServices.
 namespace Norlebex.TelviTro.Tests.Jobs
 {
     /// <summary>
-    /// J5, J6 (upgrade service commands) and J7 (compatibility service command), the wizards driven
-    /// through their commands.
+    /// Upgrading USB and DM devices (upgrade service commands) and the compatibility wizard
+    /// (compatibility service command), the wizards driven through their commands.
     /// </summary>
     [Collection("Jobs")]
     public class UpgradeJobsTests
