@@ -183,9 +183,9 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device.Managers.USBDevices {
                 return null;
             }
 
-            // 0x800 is IndexOfProductName, the firmware product name. When it is present, the
-            // layout product must match both the device type and nameInFW.
-            ConfigItem prodName = configDevice.ReadData(0x800);
+            // The item at IndexOfProductName holds the firmware product name. When it is present,
+            // the layout product must match both the device type and nameInFW.
+            ConfigItem prodName = configDevice.ReadData(IndexOfProductName);
 
             if (prodName != null) {
                 using (Stream stream = Database.GetStream(Database.LayoutReadAllInformations_FileName, false)) {
@@ -268,7 +268,7 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device.Managers.USBDevices {
                     return "No informations can be read !";
                 }
 
-                ConfigItem prodName = configDevice.ReadData(0x800);
+                ConfigItem prodName = configDevice.ReadData(IndexOfProductName);
 
                 // Like GetDeviceAvailableItems, a non-empty product name adds the nameInFW filter,
                 // while an empty name selects the device type filter alone. A null prodName
