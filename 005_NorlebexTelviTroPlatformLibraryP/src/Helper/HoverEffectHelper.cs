@@ -9,7 +9,6 @@ using System.Windows.Threading;
 using Norlebex.TelviTro.Platform.Library.Presentation.Controls;
 using Norlebex.General.Core;
 using Norlebex.General.Presentation;
-using ContextLibrary = Norlebex.TelviTro.Platform.Library.Presentation.Helper.HoverEffectHelperContext;
 
 namespace Norlebex.TelviTro.Platform.Library.Presentation.Helper
 {
@@ -410,7 +409,7 @@ namespace Norlebex.TelviTro.Platform.Library.Presentation.Helper
 
                 // disposeOnCompleted is false because HoldEnd keeps the hover colour and the
                 // context must stay until hover-out deletes it.
-                ContextLibrary.Attach(control, storyboard, false);
+                HoverEffectHelperContext.Attach(control, storyboard, false);
                 try
                 {
                     // Begin can throw, for example when the target path does not resolve on this
@@ -453,7 +452,7 @@ namespace Norlebex.TelviTro.Platform.Library.Presentation.Helper
                 && !control.Background.IsFrozen)
             {
                 // Restore the saved background brush
-                ContextLibrary.Attach(control, storyboard, true);
+                HoverEffectHelperContext.Attach(control, storyboard, true);
                 try
                 {
                     storyboard.Begin();
@@ -471,7 +470,7 @@ namespace Norlebex.TelviTro.Platform.Library.Presentation.Helper
         /// </summary>
         private static bool DeleteStoryboard(Control control)
         {
-            var context = ContextLibrary.GetContext(control);
+            var context = HoverEffectHelperContext.GetContext(control);
             if (context == null)
             {
                 return false;
