@@ -10,7 +10,7 @@ using Xunit;
 namespace Norlebex.TelviTro.Tests.DeviceInterface
 {
     /// <summary>
-    /// Rules of the device interface (009) that the device jobs rest on.
+    /// Rules of the device interface that the device jobs rest on.
     /// </summary>
     public class DeviceInterfaceRulesTests
     {

@@ -13,8 +13,8 @@ using TasksContainerRegistration = Norlebex.TelviTro.DMFirmwareUpgradeApp.Launch
 namespace Norlebex.TelviTro.Tests.Devices
 {
     /// <summary>
-    /// The real device services as the launcher composes them (010's configurator through the 001
-    /// connector, EmulateDeviceServices false in App.config), over the simulated HID bus that
+    /// The real device services as the launcher composes them (the platform tasks' configurator through
+    /// the launcher's connector, EmulateDeviceServices false in App.config), over the simulated HID bus that
     /// App.config names. Every test starts with an empty bus.
     /// </summary>
     [CollectionDefinition("Devices", DisableParallelization = true)]

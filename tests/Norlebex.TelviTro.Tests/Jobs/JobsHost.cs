@@ -55,10 +55,10 @@ namespace Norlebex.TelviTro.Tests.Jobs
     }
 
     /// <summary>
-    /// The container as Bootstrapper.ConfigureContainer builds it, without what needs WPF: the 004
-    /// window services and 006's region manager, views, controllers and tools service. The
-    /// controllers are the scripted <see cref="User"/>; the main screen goes without the (WPF)
-    /// inventory tab.
+    /// The container as Bootstrapper.ConfigureContainer builds it, without what needs WPF: the Chinook
+    /// window services and the user interface's region manager, views, controllers and tools
+    /// service. The controllers are the scripted <see cref="User"/>; the main screen goes without
+    /// the (WPF) inventory tab.
     /// </summary>
     internal sealed class JobsHost : IDisposable
     {
@@ -100,12 +100,12 @@ namespace Norlebex.TelviTro.Tests.Jobs
             {
                 section.EmulateDeviceServices = false;
             }
-            // ConfigurePlatfromUserInterface: 004's window services are WPF, used only by the 006 controllers replaced below.
+            // ConfigurePlatfromUserInterface: the Chinook window services are WPF, used only by the user interface's controllers replaced below.
             // ConfigureApplicationServices
             Container.RegisterSingleton<DMFirmwareUpgradeApp.ApplicationServices.Infrastructure.IContainer, Connectors.ApplicationServices.Infrastructure.Container>();
             new DMFirmwareUpgradeApp.ApplicationServices.ContainerConfigurator().Configure(
                 new WithoutToolsService(new Connectors.ApplicationServices.Infrastructure.ContainerRegistration(Container)));
-            // ConfigureUserInterface: the lines of 006's ContainerConfigurator whose classes need no WPF.
+            // ConfigureUserInterface: the lines of the user interface's ContainerConfigurator whose classes need no WPF.
             Container.RegisterSingleton<DMFirmwareUpgradeApp.UserInterface.Infrastructure.IContainer, Connectors.UserInterface.Infrastructure.Container>();
             var ui = new Connectors.UserInterface.Infrastructure.ContainerRegistration(Container);
             ui.RegisterType<INavigationService, NavigationService>();

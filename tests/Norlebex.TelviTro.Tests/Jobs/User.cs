@@ -19,7 +19,7 @@ using Norlebex.TelviTro.DMFirmwareUpgradeApp.UserInterface.Views.About;
 namespace Norlebex.TelviTro.Tests.Jobs
 {
     /// <summary>
-    /// Stands for the 006 controllers and their views: answers each question as set, records what
+    /// Stands for the user interface's controllers and their views: answers each question as set, records what
     /// it was asked, and in a wizard runs, on entering each stage, the command its answer picks
     /// (null: none). A press the stage was not yet waiting for is repeated until the stage moves on.
     /// </summary>

@@ -17,7 +17,7 @@ using TaskStatus = Norlebex.TelviTro.Platform.Tasks.Task.TaskStatus;
 namespace Norlebex.TelviTro.Tests.Tasks
 {
     /// <summary>
-    /// 010's production tasks as a task host runs them (headless and, where a task has one, with
+    /// The platform's production tasks as a task host runs them (headless and, where a task has one, with
     /// its WinForms dialogs under Xvfb), on the simulated accessories: a Dynamic SoundField Link
     /// (configuration items, Bluetooth chip) and an Audio Dongle (ARM9 bootloader).
     /// </summary>
