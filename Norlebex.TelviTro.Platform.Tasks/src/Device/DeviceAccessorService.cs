@@ -41,6 +41,41 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
         /// The default receiver serial number
         /// </summary>
         private const string DefaultReceiverSerialNumber = "          ";
+
+        /// <summary>
+        /// The name a relay is shown with. It is "Service inspiro" only when the relay's major
+        /// version is 4 or more and IsISRU returns true; IsISRU is asked only for accessory type
+        /// 0x45, and any exception from it means the relay is not a service unit. Otherwise it is
+        /// the product name of the relay's accessory type.
+        /// </summary>
+        private static string GetRelayProductName(IWAPlinkBaseClass relay)
+        {
+            var productName = GetProductName(relay.AccessoryInfo.DeviceType);
+
+            bool isService;
+            if (relay.AccessoryInfo.DeviceType == 0x45)
+            {
+                try
+                {
+                    isService = relay.IsISRU();
+                }
+                catch
+                {
+                    isService = false;
+                }
+            }
+            else
+            {
+                isService = false;
+            }
+
+            return relay.AccessoryInfo.VersionMajor >= 4
+                ? isService
+                    ? "Service inspiro"
+                    : productName
+                : productName;
+        }
+
         /// <summary>
         /// Gets the relay device.
         /// </summary>
@@ -60,31 +95,8 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
                 if (wapdevice != null)
                 {
                     var devicetype = wapdevice.AccessoryInfo.DeviceType;
-                    var productName = GetProductName(devicetype);
-
-                    bool isService;
-                    if (devicetype == 0x45)
-                    {
-                        try
-                        {
-                            isService = wapdevice.IsISRU();
-                        }
-                        catch
-                        {
-                            isService = false;
-                        }
-                    }
-                    else
-                    {
-                        isService = false;
-                    }
-
                     return new Device(devicetype, wapdevice.Id,
-                        wapdevice.AccessoryInfo.VersionMajor >= 4
-                            ? isService
-                                ? "Service inspiro"
-                                : productName
-                            : productName,
+                        GetRelayProductName(wapdevice),
                         wapdevice.AccessoryInfo.DeviceSerialNumber,
                         new FirmwareVersion((uint)wapdevice.AccessoryInfo.VersionMajor,
                             (uint)wapdevice.AccessoryInfo.VersionIntermediate,
@@ -367,33 +379,10 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
 
                                     }
 
-                                    // Service detection through IsISRU is attempted only for
-                                    // accessory type 0x45. Any exception from IsISRU is taken to
-                                    // mean the relay is not a service unit.
-                                    var productName = GetProductName(elrotoDevice.AccessoryInfo.DeviceType);
-
-                                    bool isService;
-                                    if (elrotoDevice.AccessoryInfo.DeviceType == 0x45)
-                                    {
-                                        try
-                                        {
-                                            isService = elrotoDevice.IsISRU();
-                                        }
-                                        catch
-                                        {
-                                            isService = false;
-                                        }
-                                    }
-                                    else
-                                    {
-                                        isService = false;
-                                    }
-
                                     // The receiver identity comes from the WFU status. Serial and
                                     // firmware are placeholders (blank serial, 0.0.0) because only
                                     // the status was read. The nested Device describes the relay
-                                    // itself. Its name becomes "Service inspiro" only when the
-                                    // relay's major version is 4 or more and IsISRU returned true.
+                                    // itself, named by GetRelayProductName.
                                     return new Device(statusInfo.DeviceType,
                                         statusInfo.DeviceUniqueID,
                                         GetProductName(statusInfo.DeviceType),
@@ -402,11 +391,7 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
                                         DefaultBatteryStatus,
                                         true,
                                         new Device(elrotoDevice.AccessoryInfo.DeviceType, elrotoDevice.Id,
-                        elrotoDevice.AccessoryInfo.VersionMajor >= 4
-                            ? isService
-                                ? "Service inspiro"
-                                : productName
-                            : productName,
+                        GetRelayProductName(elrotoDevice),
                         elrotoDevice.AccessoryInfo.DeviceSerialNumber,
                         new FirmwareVersion((uint)elrotoDevice.AccessoryInfo.VersionMajor,
                             (uint)elrotoDevice.AccessoryInfo.VersionIntermediate,
@@ -581,24 +566,6 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
                                             }
                                         }
 
-                                        var productName = GetProductName(elrotoDevice.AccessoryInfo.DeviceType);
-                                        bool isService;
-                                        if (elrotoDevice.AccessoryInfo.DeviceType == 0x45)
-                                        {
-                                            try
-                                            {
-                                                isService = elrotoDevice.IsISRU();
-                                            }
-                                            catch
-                                            {
-                                                isService = false;
-                                            }
-                                        }
-                                        else
-                                        {
-                                            isService = false;
-                                        }
-
                                         // Same shape as the earlier result, except the receiver
                                         // serial placeholder here is "?????????" and not the blank
                                         // default.
@@ -610,11 +577,7 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
                                             DefaultBatteryStatus,
                                             true,
                                             new Device(elrotoDevice.AccessoryInfo.DeviceType, elrotoDevice.Id,
-                        elrotoDevice.AccessoryInfo.VersionMajor >= 4
-                            ? isService
-                                ? "Service inspiro"
-                                : productName
-                            : productName,
+                        GetRelayProductName(elrotoDevice),
                         elrotoDevice.AccessoryInfo.DeviceSerialNumber,
                         new FirmwareVersion((uint)elrotoDevice.AccessoryInfo.VersionMajor,
                             (uint)elrotoDevice.AccessoryInfo.VersionIntermediate,
@@ -701,32 +664,11 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
                             // are available. The relay is named as on the other paths, and the
                             // receiver is flagged as not needing WFU status (false, null statusInfo).
                             MonitoringInfos infos = manager.DMReceiverInfos;
-                            var productName = GetProductName(elrotoDevice.AccessoryInfo.DeviceType);
-                            bool isService;
-                            if (elrotoDevice.AccessoryInfo.DeviceType == 0x45)
-                            {
-                                try
-                                {
-                                    isService = elrotoDevice.IsISRU();
-                                }
-                                catch
-                                {
-                                    isService = false;
-                                }
-                            }
-                            else
-                            {
-                                isService = false;
-                            }
                             return new Device(infos.DeviceType, infos.InternalID,
                                 GetProductName(infos.DeviceType), infos.DisplaySerialNumber,
                                 new FirmwareVersion(infos.FirmwareVersion), DefaultBatteryStatus, true,
                                 new Device(elrotoDevice.AccessoryInfo.DeviceType, elrotoDevice.Id,
-                                    elrotoDevice.AccessoryInfo.VersionMajor >= 4
-                                        ? isService
-                                            ? "Service inspiro"
-                                            : productName
-                                        : productName,
+                                    GetRelayProductName(elrotoDevice),
                                     elrotoDevice.AccessoryInfo.DeviceSerialNumber,
                                     new FirmwareVersion(
                                         (uint)elrotoDevice.AccessoryInfo.VersionMajor,
