@@ -96,6 +96,7 @@ namespace Norlebex.TelviTro.DeviceStandIn
                             RelayWACPReq req = Decode(new RelayWACPReq(CodecOf(ReportLength), 0), report, p => p.GetReportData());
                             byte[] answer = wacpStarted ? relay.Receiver.OnWacp(req.Message) : null;
                             RelayWACPCfm cfm = new RelayWACPCfm(NewReport(), false);
+                            cfm.Command = WacpRelayCommand.RelayWacpCfm;
                             cfm.TransportChannel = req.TransportChannel;
                             cfm.DeviceAddress = relay.Receiver.Address;
                             cfm.AckRequestStatus = req.AckRequestStatus;
@@ -178,6 +179,7 @@ namespace Norlebex.TelviTro.DeviceStandIn
             public RelayWfuAnswer(byte[] data)
                 : base(data, false)
             {
+                Command = WfuRelayCommand.RelayWfuCfm;
             }
 
             public void SetFrameCount(byte count)

@@ -4,7 +4,9 @@ using System.Linq;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.Bootloader.Types;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.HID;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP.Protocol;
+using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Protocol;
 using Norlebex.TelviTro.Platform.Device.Interface.Protocols.WFU.Protocol;
+using ControlCommand = Norlebex.TelviTro.Platform.Device.Interface.Protocols.WFU.Protocol.ControlCommand;
 using Xunit;
 
 namespace Norlebex.TelviTro.Tests.DeviceInterface
@@ -39,6 +41,15 @@ namespace Norlebex.TelviTro.Tests.DeviceInterface
             frame[2] = command;
 
             Assert.Equal(expected, new StatusInfoCfm(frame).IsValid);
+        }
+
+        [Fact]
+        public void RelayConfirmations_AreValidOnlyForTheirCommand()
+        {
+            Assert.True(new StartRemoteWFUCfm(RelayReport(ProtocolType.WFURelay, (byte)WfuRelayCommand.StartRemoteWfuCfm), false).IsValid);
+            Assert.False(new StartRemoteWFUCfm(RelayReport(ProtocolType.WFURelay, (byte)WfuRelayCommand.StopWfuCfm), false).IsValid);
+            Assert.False(new RelayWFUCfm(RelayReport(ProtocolType.WFURelay, (byte)WfuRelayCommand.StopWfuCfm), false).IsValid);
+            Assert.False(new StartWACPCfm(RelayReport(ProtocolType.WACPRelay, (byte)WacpRelayCommand.StopWacpCfm), false).IsValid);
         }
 
         [Fact]
@@ -109,6 +120,17 @@ namespace Norlebex.TelviTro.Tests.DeviceInterface
             if (vendorId.HasValue) identifier.VendorId = vendorId.Value;
 
             Assert.Equal(expected, identifier.Match(device));
+        }
+
+        /// <summary>
+        /// A received relay report: the header's protocol type, then the command byte.
+        /// </summary>
+        private static byte[] RelayReport(ProtocolType type, byte command)
+        {
+            var report = new byte[1 + Packet.PACKET_HEADER_SIZE + 2];
+            report[1] = (byte)type;
+            report[1 + Packet.PACKET_HEADER_SIZE] = command;
+            return report;
         }
     }
 }

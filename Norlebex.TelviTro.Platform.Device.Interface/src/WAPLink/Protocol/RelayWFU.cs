@@ -99,13 +99,8 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Protocol
 
    public class RelayWFUCfm : Packet
    {
-      /// <summary>
-      /// Forcing the command byte here means IsValid's command check always passes for a packet
-      /// built by this constructor.
-      /// </summary>
       public RelayWFUCfm( byte[] data, bool crcCheck ) : base( data, crcCheck )
       {
-         Command = WfuRelayCommand.RelayWfuCfm;
       }
 
       private enum FieldOffset : short

@@ -42,12 +42,8 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Protocol
 
    public class StartRemoteWFUCfm : Packet
    {
-      /// <summary>
-      /// Overwrites the received command byte, so the command test in IsValid always matches.
-      /// </summary>
       public StartRemoteWFUCfm( byte[] data, bool crcCheck ) : base( data, crcCheck )
       {
-         Command = WfuRelayCommand.StartRemoteWfuCfm;
       }
 
       private enum FieldOffset : short

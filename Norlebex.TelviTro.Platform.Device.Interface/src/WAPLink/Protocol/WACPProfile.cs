@@ -19,13 +19,12 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WAPLink.Protocol
       }
 
       /// <summary>
-      /// For received data the command byte is overwritten with the expected value, so the command
-      /// comparison in IsValid matches on a packet built through this path.
+      /// Received data keeps its command byte, so IsValid compares what was received with the
+      /// expected command.
       /// </summary>
       public WacpProfile( WacpRelayCommand command, byte[] data, bool crcCheck ) : base( data, crcCheck )
       {
          expectedCommand = command;
-         Command = command;
       }
 
       public enum FieldOffset : short
