@@ -225,10 +225,9 @@ namespace Norlebex.TelviTro.Platform.Tasks.Device
                             queryVersion = "4.0.0";
                             break;
                     }
-                    // This is an ordinal string comparison, not a numeric one, so for example
-                    // "10.0.0" sorts before "4.0.0" and passes the cap.
+                    // Compared part by part as numbers, so "10.0.0" is above the cap "4.0.0".
                     fmw = from query in fmw
-                          where string.Compare(query.version, queryVersion) < 0
+                          where new FirmwareVersion(query.version).CompareTo(new FirmwareVersion(queryVersion)) < 0
                           select query;
                 }
                 FirmwareVersion latestFirmware = null;

@@ -12,16 +12,18 @@ namespace Norlebex.TelviTro.Tests.PlatformTasks
     /// <summary>
     /// The firmware the device service offers comes from the shipped firmware database: valid
     /// entries of the device type whose hardware rule (hw_version, hw_upto_version) fits the
-    /// hardware version the device reports. A device no entry fits is not handled.
+    /// hardware version the device reports; without an upgrade, only versions below the cap. A
+    /// device no entry fits is not handled.
     /// </summary>
     public class FirmwareDatabaseTests
     {
         [Theory]
-        [InlineData((ushort)77, (ushort)0x0105, "2.1.0")]   // hardware 1.5: up to 2.0
-        [InlineData((ushort)77, (ushort)0x0201, "2.2.0")]   // hardware 2.1: exactly 2.1
-        [InlineData((ushort)77, (ushort)0x0300, null)]      // hardware 3.0: no entry fits
-        [InlineData((ushort)999, (ushort)0x0105, null)]     // type not in the database
-        public void OffersTheNewestValidFirmwareForTypeAndHardware(ushort deviceType, ushort hardwareVersion, string expected)
+        [InlineData((ushort)77, (ushort)0x0105, true, "2.1.0")]   // hardware 1.5: up to 2.0
+        [InlineData((ushort)77, (ushort)0x0201, true, "2.2.0")]   // hardware 2.1: exactly 2.1
+        [InlineData((ushort)77, (ushort)0x0100, false, "2.1.0")]  // no upgrade: 10.1.0 is above the cap 4.0.0
+        [InlineData((ushort)77, (ushort)0x0300, true, null)]      // hardware 3.0: no entry fits
+        [InlineData((ushort)999, (ushort)0x0105, true, null)]     // type not in the database
+        public void OffersTheNewestValidFirmwareForTypeAndHardware(ushort deviceType, ushort hardwareVersion, bool upgrade, string expected)
         {
             IDevice device = new Device(deviceType, 1, "", "", new FirmwareVersion(2, 0, 0), 100, false, null, false,
                 new UsbAccessory(deviceType, hardwareVersion), null);
@@ -29,7 +31,7 @@ namespace Norlebex.TelviTro.Tests.PlatformTasks
 
             Assert.Equal(expected == null, service.IsNotHandled(device));
             if (expected != null)
-                Assert.Equal(expected, service.GetFirmwareForStrategy(device, true).Version.ToString());
+                Assert.Equal(expected, service.GetFirmwareForStrategy(device, upgrade).Version.ToString());
         }
 
         /// <summary>
