@@ -37,12 +37,10 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WFU.Protocol
     /// <summary>
     /// Address the data was read from
     /// </summary>
-    public byte Address
+    public uint Address
     {
-      // Reads only the low-order byte at offset 5, although four bytes are reserved there for the
-      // address.
-      get { return GetInt8U((int)FieldOffset.Address); }
-      set { SetInt8U((int)FieldOffset.Address, value); }
+      get { return GetInt32U((int)FieldOffset.Address); }
+      set { SetInt32U((int)FieldOffset.Address, value); }
     }
 
     /// <summary>

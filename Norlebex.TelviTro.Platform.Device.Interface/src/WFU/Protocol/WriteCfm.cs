@@ -43,11 +43,10 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WFU.Protocol
     /// <summary>
     /// Address the data was written to
     /// </summary>
-    public byte Address
+    public uint Address
     {
-      // Only one byte at offset 5 is read, although the address field spans four bytes.
-      get { return GetInt8U((int)FieldOffset.Address); }
-      set { SetInt8U((int)FieldOffset.Address, value); }
+      get { return GetInt32U((int)FieldOffset.Address); }
+      set { SetInt32U((int)FieldOffset.Address, value); }
     }
 
     /// <summary>
