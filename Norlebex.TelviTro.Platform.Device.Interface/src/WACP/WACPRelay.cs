@@ -247,6 +247,14 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP {
 				})														// FactoryResetWACPCfm
 			}, // WACPCommand.WACP_FACTORY_RESET_CFM
 			{ 
+				WACPCommand.E_WACP_PING_CFM, // 62
+				new FromBuffer((b) => {
+					PingWACPCfm msg = new PingWACPCfm();
+					msg.ReadFromBuffer(b);
+					return msg;
+				}) // PingWACPCfm
+			}, // WACPCommand.E_WACP_PING_CFM
+			{ 
 				WACPCommand.WACP_SET_ENCRYPTION_KEY_CFM, // 59
 				new FromBuffer((b) => {
 					SetEncryptionKeyCfm msg = new SetEncryptionKeyCfm();
@@ -378,8 +386,8 @@ namespace Norlebex.TelviTro.Platform.Device.Interface.Protocols.WACP {
 			// minor. Example: 0x00120305 gives bytes 05 03 12 00, so the version is "3.5.0" in the
 			// default branch.
 			byte[] version_FW = BitConverter.GetBytes(msgCfm.FirmwareVersion);
-			// DeviceType is read from a newly built MonitoringInfos that has not been assigned any
-			// device type, so this branch depends only on that object's initial value.
+			// DeviceType is derived from the MacAddress set above, that is from the answering
+			// device's address.
 			if ((monitoringInformations.DeviceType == devType_RemoteC) || (monitoringInformations.DeviceType == devType_Remote2C)) {
 				// For these two device types, bytes 3 and 2 form a 16-bit third field. Example:
 				// bytes 05 03 12 00 give 0x0012 = 18, so the version is "3.5.18".
