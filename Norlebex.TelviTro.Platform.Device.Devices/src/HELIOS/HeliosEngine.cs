@@ -35,6 +35,8 @@ namespace Norlebex.TelviTro.Platform.Device.Devices.Helios
         // for progress feedback
         private uint _currentPercentage = 0;
         private int _currentProgressStep = 0;
+        // the registered progress delegate, kept alive while the native helper may call it
+        private HeliosProgressCallback _progressCallback;
         /// <summary>
         /// Holds 1 or 2 when a generation was requested, and 0 after an unknown generation was
         /// requested. Both upload methods pick their command template from this value, not from
@@ -574,13 +576,14 @@ namespace Norlebex.TelviTro.Platform.Device.Devices.Helios
 
         /// <summary>
         /// A null callback is ignored, which leaves any callback registered earlier in place. The
-        /// delegate must stay referenced by the caller for as long as the native side may call it,
-        /// or the garbage collector can collect it.
+        /// engine keeps the registered delegate referenced, so the garbage collector cannot collect
+        /// it while the native side may call it.
         /// </summary>
         public void SetCallback(HeliosProgressCallback callback)
         {
             if (callback != null)
             {
+                _progressCallback = callback;
                 if ((wrapperObj_gen1 != null) || (wrapperObj_gen2 != null))
                 {
                     if (wrapperObj_gen1 != null)
