@@ -45,11 +45,11 @@ namespace Norlebex.TelviTro.Platform.Library.Presentation.Helper
             // indicator type second.
             Converter = this;
             Mode = BindingMode.OneWay;
-            IndicatorBinding = indicatorBinding;
             // The self binding must go in first, so that it is Bindings[0] and becomes values[0]
             // in Convert.
             var selfBinding = GetSelfBinding();
             Bindings.Add(selfBinding);
+            IndicatorBinding = indicatorBinding;
 
             TypeOfBrush = BrushType.NormalBrush;
         }
